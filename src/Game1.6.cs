@@ -434,7 +434,6 @@ namespace FishieFishie
                     graphics.PreferredBackBufferHeight = 720;
                     widescreen = true;
                 }
-                MediaPlayer.IsVisualizationEnabled = true;
                 MediaPlayer.Volume = 0.5f;
                 tuneVolume = 0.5f;
                 oldTuneVolume = 0.5f;
@@ -444,7 +443,6 @@ namespace FishieFishie
                 // Takes the top fifth of the frequency bins and averages them into a loudness
                 // value. With 256 bins this sums bins 204 to 255 (52 bins) and divides by 256/5 =
                 // 51, so the value can run slightly above the true mean.
-                MediaPlayer.GetVisualizationData(visualizationData);
                 float  oldVolume;
                 oldVolume = volume;
                 volume = 0;
@@ -542,7 +540,7 @@ namespace FishieFishie
                 // 60); at 960x720 it is (80, 60). Integer division drops the half pixel when the
                 // difference is odd.
                 transformMatrix = Matrix.CreateTranslation((graphics.PreferredBackBufferWidth - 800) / 2, (graphics.PreferredBackBufferHeight - 600) / 2, 0f);
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, transformMatrix);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, hueShifting ? Game1.hueShift : null, transformMatrix);
             }
             public static void finiDraw() 
             {
@@ -670,30 +668,30 @@ namespace FishieFishie
                 {
                     if (shift)
                     {
-                        Game1.hueShift.Begin();
-                        Game1.hueShift.CurrentTechnique.Passes[0].Begin();
+                        // The effect reaches only the sprites of a batch begun with it, so the
+                        // batch is restarted with it in whichever blend mode is current.
+                        spriteBatch.End();
                         hueShifting = true;
+                        spriteBatch.Begin(SpriteSortMode.Deferred, drawingAdditive ? BlendState.Additive : BlendState.NonPremultiplied, null, null, null, Game1.hueShift, transformMatrix);
                     }
                 }
                 else
                 {
                     if (!shift)
                     {
-                        Game1.hueShift.CurrentTechnique.Passes[0].End();
-                        Game1.hueShift.End();
                         hueShifting = false;
-                        // Ending the effect alone does not flush sprites already queued under it,
-                        // so the batch is restarted here. The new batch keeps whatever blend mode
-                        // was active, so additive drawing stays additive after the shift is turned
-                        // off.
+                        // The batch is restarted here, so the sprites queued under the effect
+                        // are drawn with it and later ones without it. The new batch keeps
+                        // whatever blend mode was active, so additive drawing stays additive
+                        // after the shift is turned off.
                         spriteBatch.End();
                         if (drawingAdditive)
                         {
-                            spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.None, transformMatrix);
+                            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive, null, null, null, hueShifting ? Game1.hueShift : null, transformMatrix);
                         }
                         else
                         {
-                            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, transformMatrix);
+                            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, hueShifting ? Game1.hueShift : null, transformMatrix);
                         }
                     }
                 }
@@ -716,7 +714,7 @@ namespace FishieFishie
                 if (!drawingAdditive)
                 {
                     spriteBatch.End();
-                    spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.None, transformMatrix);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive, null, null, null, hueShifting ? Game1.hueShift : null, transformMatrix);
                     drawingAdditive = true;
                 }
             }
@@ -725,7 +723,7 @@ namespace FishieFishie
                 if (drawingAdditive)
                 {
                     spriteBatch.End();
-                    spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None, transformMatrix);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, null, hueShifting ? Game1.hueShift : null, transformMatrix);
                     drawingAdditive = false;
                 }
             }

@@ -307,7 +307,6 @@ namespace FishieFishie {
 		}
 		
 		private partial class levels {
-			public static GameBoard board;
 			
 			public static void setup() {
 				remainingInstructions.Add(0, instructions0);

@@ -317,7 +317,7 @@ namespace FishieFishie
 							// rd runs from 0 to 0.9. The colour argument 1 - rd runs from 1 down
 							// to 0.1, and the angle argument spreads over a quarter turn from off.
 							var rd = j / 10.0f;
-							Vector3 cl = Game1.cl(white, new Vector3(1, 0, 0), (1 - rd));
+							Vector3 cl = levels.cl(white, new Vector3(1, 0, 0), (1 - rd));
 							// The multiplier 0 makes this argument always 0, whatever the value of
 							// i.
 							fre ( 275 + 50 * random.getFloat(), 275 + 50 * random.getFloat(), r, r,
@@ -341,7 +341,7 @@ namespace FishieFishie
 						var ar = random.getFloat() * math.pi * 2;
 						var r = 25 + random.getFloat() * 100;
 						Vector3 cl;
-						cl = Game1.cl(white, new Vector3(1, 0, 0), i / 50.0f);
+						cl = levels.cl(white, new Vector3(1, 0, 0), i / 50.0f);
 						float rotation = ar + random.getFloat() * math.pi * 0.25f;
 						// (1 - i % 2 * 2) is +1 for even i and -1 for odd i, so neighbouring
 						// entries turn in opposite directions.
@@ -354,7 +354,7 @@ namespace FishieFishie
 						// offset 20/r rad against the turn. A larger r gives a smaller offset. For
 						// example, r = 100 gives 0.2 rad.
 						rotation += (i % 2 * 2 - 1) * 20 / r;
-						cl = Game1.cl(cl, new Vector3(1, 0, 0), 0.5f);
+						cl = levels.cl(cl, new Vector3(1, 0, 0), 0.5f);
 						fre (	300 + math.sin(ar) * r, 300 + math.cos(ar) * r, r, r, 
 								(1 - i % 2 * 2) * 0.02f,
 								rotation,
@@ -375,13 +375,13 @@ namespace FishieFishie
 						var ar = random.getFloat() * math.pi * 2;
 						var r = 25 + random.getFloat() * 100;
 						Vector3 cl;
-						cl = Game1.cl(white, new Vector3(1, 0, 0), i / 50.0f);
+						cl = levels.cl(white, new Vector3(1, 0, 0), i / 50.0f);
 						float rotation = ar + random.getFloat() * math.pi * 0.25f;
 						fce (300 + math.sin(ar) * r, 300 + math.cos(ar) * r, r, r,
 							(1 - i % 2 * 2) * 0.015f,
 							rotation, cl, i);
 						rotation += (i % 2 * 2 - 1) * 20 / r;
-						cl = Game1.cl(cl, new Vector3(1, 0, 0), 0.5f);
+						cl = levels.cl(cl, new Vector3(1, 0, 0), 0.5f);
 						fce (300 + math.sin(ar) * r, 300 + math.cos(ar) * r, r, r,
 							(1 - i % 2 * 2) * 0.015f,
 							rotation, cl, i);
@@ -395,7 +395,7 @@ namespace FishieFishie
 						if(spl[i+2] == 1)
 							cl = white;
 						else
-							cl = Game1.cl(white, black, 0.5f);
+							cl = levels.cl(white, black, 0.5f);
 						ece(300 + spl[i], spl[i+1], 1000, 300, 0.0075f, math.pi * 0.35f, cl);
 						ece(300 - spl[i], 600 + spl[i+1], 1000, 300, 0.0075f, math.pi * 0.35f, cl);
 					}
@@ -411,14 +411,14 @@ namespace FishieFishie
 					for(var i = 0; i < 50; ++i) {
 						var r = 25 + random.getFloat() * 200;
 						Vector3 cl;
-						cl = Game1.cl(white, new Vector3(1, 0, 0), i / 50.0f);
+						cl = levels.cl(white, new Vector3(1, 0, 0), i / 50.0f);
 						fce(300, 300, r, 150, 
 						(1 - i % 2 * 2) * 0.015f,
 						(1 - i % 2 * 2) * random.getFloat() * math.pi * 0.25f,
 						cl, i);
 						// The second copy sits 20 further out on the same centre.
 						r += 20;
-						cl = Game1.cl(cl, new Vector3(1, 0, 0), 0.5f);
+						cl = levels.cl(cl, new Vector3(1, 0, 0), 0.5f);
 						fce(300, 300, r, 150, 
 						(1 - i % 2 * 2) * 0.015f,
 						(1 - i % 2 * 2) * random.getFloat() * math.pi * 0.25f,
@@ -432,7 +432,7 @@ namespace FishieFishie
 						if(spl[i+2] == 1)
 							cl = white;
 						else
-							cl = Game1.cl(white, black, 0.5f);
+							cl = levels.cl(white, black, 0.5f);
 						ece(300 + spl[i], 150 + spl[i+1], 1000, 300, 0.0075f, - math.pi * 0.125f, cl);
 						ece(300 - spl[i], 450 + spl[i+1], 1000, 300, 0.0075f, - math.pi * 0.625f, cl);
 						ece(300 + spl[i], 150 + spl[i+1], 1000, 300, 0.0075f, math.pi - math.pi * 0.125f, cl);
@@ -471,7 +471,7 @@ namespace FishieFishie
 								else if (py < -100)
 									cl = white;
 								else
-									cl = Game1.cl(white, black, 0.5f);
+									cl = levels.cl(white, black, 0.5f);
 								// y is flipped (-py) and pushed down by 1000, so the whole shape
 								// starts far below the board.
 								ere (300 + px , 1000 - py + 300, 1000, 1000, 0, math.pi - 0.5f, 0.001f, 0, 0.5f, 
@@ -483,7 +483,7 @@ namespace FishieFishie
 						var rot = i / 4.0f * math.pi * 2;
 						var ox = 450 + 20 * math.sin(rot);
 						var oy = 400 + 20 * math.cos(rot);
-						Vector3 cl = Game1.cl(white, new Vector3(1, 0, 0), i / 3.0f);
+						Vector3 cl = levels.cl(white, new Vector3(1, 0, 0), i / 3.0f);
 						fre (ox, 1000 + oy, 1000, 1000, 
 							 0, math.pi - 0.5f, 0.001f, 0, 0.5f, cl, 0);
 					}
@@ -581,7 +581,7 @@ namespace FishieFishie
 					for(var j = 0; j < 10; ++j) {
 						var nr = badRot + j * 0.15f;
 						
-						var cl = Game1.cl(new Vector3(0.5f + 0.5f * (j % 2), 1 - 0.5f * (j % 2), 0.5f + 0.5f * (j % 2)), 
+						var cl = levels.cl(new Vector3(0.5f + 0.5f * (j % 2), 1 - 0.5f * (j % 2), 0.5f + 0.5f * (j % 2)), 
 									new Vector3(0.2f, 0.1f, 0.1f), j / 4.0f * 0.25f);
 						ece(300, 300, badSx, badSy, -0.01f, nr, cl);
 					}
@@ -618,7 +618,7 @@ namespace FishieFishie
 					for(var j = 0; j < 20; ++j) {
 						var nr = badRot + j * 0.15f;
 						
-						var cl = Game1.cl(new Vector3(0.5f + 0.5f * (j % 2), 1 - 0.5f * (j % 2), 0.5f + 0.5f * (j % 2)), 
+						var cl = levels.cl(new Vector3(0.5f + 0.5f * (j % 2), 1 - 0.5f * (j % 2), 0.5f + 0.5f * (j % 2)), 
 									new Vector3(0.2f, 0.1f, 0.1f), j / 4.0f * 0.25f);
 						ece(300, 300, badSx, badSy, -0.01f, nr, cl);
 					}
@@ -656,7 +656,7 @@ namespace FishieFishie
 						// i * pi / 19 runs from 0 to exactly pi over 20 steps, so the pieces cover
 						// a half circle starting at prot.
 						var nr = jellyRot + i * Game1.math.pi / (20 - 1) + prot;
-						var cl = Game1.cl(new Vector3(0.5f + 0.5f * (i % 2), 1 - 0.5f * (i % 2), 0.5f + 0.5f * (i % 2)), 
+						var cl = levels.cl(new Vector3(0.5f + 0.5f * (i % 2), 1 - 0.5f * (i % 2), 0.5f + 0.5f * (i % 2)), 
 									new Vector3(0.2f, 0.1f, 0.1f), 1.0f - i / 4.0f * 0.25f);
 						ece(300, 300, 275, 275, 0.01f, nr, cl);
 						ece(300, 300, 150, 150, 0.01f, nr, cl);
