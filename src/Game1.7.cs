@@ -26,7 +26,7 @@ namespace FishieFishie {
 			/// order.
 			/// </summary>
 			public static PCFont loadFont(string fileName) {
-				StreamReader sR = new StreamReader("Content\\"+fileName+".txt");
+				StreamReader sR = new StreamReader(TitleContainer.OpenStream("Content\\"+fileName+".txt"));
 				String fileContents = sR.ReadToEnd();
 			
 				int markerInd = 0;
