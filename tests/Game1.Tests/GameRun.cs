@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+using System.Linq;
+using FishieFishie.Stubs;
+using Microsoft.Xna.Framework;
+using Xunit;
+using static Game1.Tests.Game1State;
+
+namespace Game1.Tests
+{
+    /// <summary>
+    /// Runs the real Game1 with its content and the virtual pad, as the stand-in start does, and
+    /// steps a script with it: the script yields a condition, and goes on once the game meets it.
+    /// </summary>
+    sealed class GameRun : GameComponent
+    {
+        public readonly VirtualPad Pad;
+        private readonly IEnumerator<Func<bool>> script;
+        private readonly double seconds;
+        private bool finished;
+
+        private GameRun(FishieFishie.Game1 game, Func<GameRun, IEnumerable<Func<bool>>> script, double seconds) : base(game)
+        {
+            Pad = new VirtualPad(game);
+            this.script = script(this).GetEnumerator();
+            this.seconds = seconds;
+        }
+
+        /// <summary>
+        /// Plays the script in a program of its own, so that every game starts afresh (its state is
+        /// static, and the graphics driver does not open a second window in one process).
+        /// </summary>
+        public static void Play(Func<GameRun, IEnumerable<Func<bool>>> script)
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (string arg in new[] { typeof(GameRun).Assembly.Location, script.Method.DeclaringType.FullName, script.Method.Name })
+            {
+                start.ArgumentList.Add(arg);
+            }
+            using (var game = Process.Start(start))
+            {
+                var output = game.StandardOutput.ReadToEndAsync();
+                var errors = game.StandardError.ReadToEndAsync();
+                if (!game.WaitForExit(300_000))
+                {
+                    game.Kill(true);
+                }
+                Console.Write(output.Result);
+                Assert.True(game.HasExited && game.ExitCode == 0, output.Result + errors.Result);
+            }
+        }
+
+        /// <summary>The game's program for one script: Game1 with the virtual pad, as the stand-in start has it.</summary>
+        public static int Main(string[] args)
+        {
+            var script = (Func<GameRun, IEnumerable<Func<bool>>>)Delegate.CreateDelegate(typeof(Func<GameRun, IEnumerable<Func<bool>>>),
+                typeof(GameRun).Assembly.GetType(args[0]).GetMethod(args[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic));
+            using (var game = new FishieFishie.Game1())
+            {
+                var run = new GameRun(game, script, 240);
+                game.Components.Add(run.Pad);
+                game.Components.Add(run);
+                game.Run();
+                if (!run.finished)
+                {
+                    Console.WriteLine("The game stopped before the script ended, waiting at " + run.script.Current?.Method);
+                    return 1;
+                }
+            }
+            return 0;
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            Assert.True(gameTime.TotalGameTime.TotalSeconds < seconds, "timed out waiting in the script at " + script.Current?.Method);
+            while (!finished && (script.Current == null || script.Current()))
+            {
+                if (!script.MoveNext())
+                {
+                    finished = true;
+                    Game.Exit();
+                }
+            }
+        }
+
+        /// <summary>A condition that holds after the given number of frames.</summary>
+        public static Func<bool> Frames(int count) => () => count-- <= 0;
+
+        /// <summary>Presses an input and releases it a few frames later.</summary>
+        public IEnumerable<Func<bool>> Tap(PadInput input)
+        {
+            Pad.Set(input, true);
+            yield return Frames(4);
+            Pad.Set(input, false);
+            yield return Frames(4);
+        }
+
+        public static List<object> Boards => Get<IList>("boards").Cast<object>().ToList();
+
+        public static object Board(string type) => Boards.FirstOrDefault(b => b.GetType().Name == type);
+
+        public static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name).GetValue(owner);
+    }
+}
