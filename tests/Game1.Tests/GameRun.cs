@@ -98,6 +98,14 @@ namespace Game1.Tests
             yield return Frames(4);
         }
 
+        /// <summary>Holds or releases the input so that its fish turns toward (x, y), as a player steering it would.</summary>
+        public void Steer(PadInput input, object fish, float x, float y)
+        {
+            double target = Math.Atan2(x - Field<float>(fish, "positionx"), y - Field<float>(fish, "positiony"));
+            // Holding turns the fish left, its angle falling; releasing turns it right.
+            Pad.Set(input, Math.IEEERemainder(target - Field<float>(fish, "angle"), 2 * Math.PI) < 0);
+        }
+
         public static List<object> Boards => Get<IList>("boards").Cast<object>().ToList();
 
         public static object Board(string type) => Boards.FirstOrDefault(b => b.GetType().Name == type);

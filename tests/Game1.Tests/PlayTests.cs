@@ -1,0 +1,140 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using FishieFishie.Stubs;
+using Xunit;
+using static Game1.Tests.Game1State;
+using static Game1.Tests.GameRun;
+
+namespace Game1.Tests
+{
+    public class PlayTests
+    {
+        const int Human = 2; // pad one's X
+
+        [Fact]
+        public void ALevelPlayedToItsEnd()
+        {
+            GameRun.Play(LevelScript);
+        }
+
+        /// <summary>Joins pad one's inputs from the title and starts the given level (through the levels' test settings).</summary>
+        internal static IEnumerable<Func<bool>> StartLevel(GameRun run, int set, int level, params PadInput[] players)
+        {
+            Set("levelTest", Get<int>("LEVELTEST_SINGLE", Levels), Levels);
+            Set("testSet", set, Levels);
+            Set("testLevel", level, Levels);
+            foreach (var step in JoinTests.TitleScreen(run)) yield return step;
+            foreach (var player in players)
+            {
+                foreach (var step in run.Tap(player)) yield return step;
+            }
+            yield return () => Board("LevelIntroBoard") is object intro && Field<int>(intro, "state") == 1;
+            foreach (var step in run.Tap(players[0])) yield return step;
+        }
+
+        internal static object Level => Field<object>(Board("LevelIntroBoard") ?? Boards.Last(b => b.GetType().Name == "GameBoard"), "gameBoard");
+
+        internal static object Fish(object level, int player) => Field<IList>(level, "playerFishies").Cast<object>().FirstOrDefault(f => Field<int>(f, "playerNum") == player);
+
+        internal static IEnumerable<object> Uneaten(object level) => Field<IList>(level, "food").Cast<object>().Where(f => Field<int>(f, "state") != 1);
+
+        internal static double Distance(object a, object b) =>
+            Math.Pow(Field<float>(a, "positionx") - Field<float>(b, "positionx"), 2) + Math.Pow(Field<float>(a, "positiony") - Field<float>(b, "positiony"), 2);
+
+        internal static object Nearest(IEnumerable<object> fishies, object to) => fishies.OrderBy(f => Distance(f, to)).FirstOrDefault();
+
+        private static IEnumerable<Func<bool>> LevelScript(GameRun run)
+        {
+            // Two players, so that no computer fish join.
+            foreach (var step in StartLevel(run, 2, 2, PadInput.X, PadInput.B)) yield return step;
+            object level = null, fish = null;
+            yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
+            fish = Fish(level, Human);
+
+            // Holding turns the fish one way (its angle falls), releasing it the other, each change with a splash.
+            run.Pad.Set(PadInput.X, false);
+            yield return () => !Field<bool>(fish, "goLeft") && !Field<bool>(fish, "doSplash");
+            foreach (bool hold in new[] { true, false })
+            {
+                run.Pad.Set(PadInput.X, hold);
+                yield return () => Field<bool>(fish, "goLeft") == hold;
+                Assert.True(Field<bool>(fish, "doSplash"), "no splash");
+                float before = Field<float>(fish, "angle");
+                yield return Frames(3);
+                Assert.Equal(hold, Math.IEEERemainder(Field<float>(fish, "angle") - before, 2 * Math.PI) < 0);
+            }
+
+            var levelScores = Get<List<int>>("levelScores");
+            var scores = Get<List<int>>("scores");
+            var scoreBoard = Get<object>("scoreBoard");
+            int[] lastLevelScores = null;
+            float scale = Field<float>(fish, "scale");
+            bool dropped = false, wasTowing = false, running = false;
+            object food = null;
+            while (!Field<bool>(scoreBoard, "isAwaitingNextLevel"))
+            {
+                lastLevelScores = levelScores.ToArray();
+                var towed = Uneaten(level).Where(f => Field<object>(f, "consumer") == fish).ToList();
+                bool stunned = Field<float>(fish, "stunTime") > 0;
+                if (stunned && wasTowing && !dropped)
+                {
+                    // The threat's hit made the fish let go of the group it was pulling in (the code
+                    // releases swimming fish only: one still reviving from an earlier release stays caught).
+                    Assert.DoesNotContain(towed, f => Field<int>(f, "state") == 0);
+                    dropped = true;
+                }
+                wasTowing = towed.Count > 0 && !stunned;
+                var threats = Field<IList>(level, "threats").Cast<object>().ToList();
+                var free = Uneaten(level).Where(f => Field<object>(f, "consumer") == null).ToList();
+                float x, y;
+                if (dropped || free.Count == 0)
+                {
+                    // The nearest food ahead: one close beside the fish is inside its turning circle.
+                    var nearest = Uneaten(level).OrderBy(f => Math.Sqrt(Distance(f, fish)) + 100 * Math.Abs(Math.IEEERemainder(
+                        Math.Atan2(Field<float>(f, "positionx") - Field<float>(fish, "positionx"), Field<float>(f, "positiony") - Field<float>(fish, "positiony")) - Field<float>(fish, "angle"), 2 * Math.PI))).FirstOrDefault();
+                    (x, y) = nearest == null ? (300f, 300f) : (Field<float>(nearest, "positionx"), Field<float>(nearest, "positiony"));
+                }
+                else
+                {
+                    // Line up behind the food nearest a threat, then swim straight through it into the threat.
+                    if (!free.Contains(food) || stunned)
+                    {
+                        food = free.OrderBy(f => Distance(Nearest(threats, f), f)).First();
+                        running = false;
+                    }
+                    var threat = Nearest(threats, food);
+                    float fx = Field<float>(food, "positionx"), fy = Field<float>(food, "positiony");
+                    float tx = Field<float>(threat, "positionx"), ty = Field<float>(threat, "positiony");
+                    float away = (float)Math.Sqrt(Distance(food, threat));
+                    float sx = fx + (fx - tx) / away * 90, sy = fy + (fy - ty) / away * 90;
+                    running |= wasTowing || Math.Pow(sx - Field<float>(fish, "positionx"), 2) + Math.Pow(sy - Field<float>(fish, "positiony"), 2) < 30 * 30;
+                    (x, y) = running ? (tx, ty) : (sx, sy);
+                }
+                run.Steer(PadInput.X, fish, x, y);
+                yield return Frames(1);
+            }
+            Assert.True(dropped, "the fish was never hit while pulling in a group");
+            // Eating raised the player's level score, and the fish grew with it.
+            Assert.True(lastLevelScores[Human] > 0, "the player ate nothing");
+            Assert.True(Field<float>(fish, "scale") > scale, "the fish did not grow");
+            Assert.Empty(Uneaten(level));
+            Assert.All(levelScores, score => Assert.Equal(0, score));
+            // Each share of the 36 food is banked times set+1 (3), rounded down.
+            int initial = FishieFishie.Game1.initialFoodCount;
+            Assert.InRange(scores.Sum(), 3000 - 4, 3000);
+            for (int i = 0; i < scores.Count; i++)
+            {
+                Assert.True(scores[i] >= 3000 * lastLevelScores[i] / initial, "player " + i + " banked " + scores[i]);
+            }
+
+            // The next level's intro follows, and the score board ranks the players by score.
+            var intro = Board("LevelIntroBoard");
+            yield return () => (intro = Board("LevelIntroBoard")) != null;
+            var active = Enumerable.Range(0, scores.Count).Where(i => Get<List<bool>>("playersActive")[i]).ToList();
+            var desired = Get<List<int>>("desiredScorePositions");
+            Assert.Equal(active.OrderByDescending(i => scores[i]).Select(i => scores[i]), active.OrderBy(i => desired[i]).Select(i => scores[i]));
+        }
+    }
+}
