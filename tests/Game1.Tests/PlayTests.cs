@@ -43,6 +43,10 @@ namespace Game1.Tests
         internal static double Distance(object a, object b) =>
             Math.Pow(Field<float>(a, "positionx") - Field<float>(b, "positionx"), 2) + Math.Pow(Field<float>(a, "positiony") - Field<float>(b, "positiony"), 2);
 
+        /// <summary>The nearest food ahead of the fish: one close beside it is inside its turning circle.</summary>
+        internal static object FoodAhead(object level, object fish) => Uneaten(level).OrderBy(f => Math.Sqrt(Distance(f, fish)) + 100 * Math.Abs(Math.IEEERemainder(
+            Math.Atan2(Field<float>(f, "positionx") - Field<float>(fish, "positionx"), Field<float>(f, "positiony") - Field<float>(fish, "positiony")) - Field<float>(fish, "angle"), 2 * Math.PI))).FirstOrDefault();
+
         internal static object Nearest(IEnumerable<object> fishies, object to) => fishies.OrderBy(f => Distance(f, to)).FirstOrDefault();
 
         private static IEnumerable<Func<bool>> LevelScript(GameRun run)
@@ -91,9 +95,7 @@ namespace Game1.Tests
                 float x, y;
                 if (dropped || free.Count == 0)
                 {
-                    // The nearest food ahead: one close beside the fish is inside its turning circle.
-                    var nearest = Uneaten(level).OrderBy(f => Math.Sqrt(Distance(f, fish)) + 100 * Math.Abs(Math.IEEERemainder(
-                        Math.Atan2(Field<float>(f, "positionx") - Field<float>(fish, "positionx"), Field<float>(f, "positiony") - Field<float>(fish, "positiony")) - Field<float>(fish, "angle"), 2 * Math.PI))).FirstOrDefault();
+                    var nearest = FoodAhead(level, fish);
                     (x, y) = nearest == null ? (300f, 300f) : (Field<float>(nearest, "positionx"), Field<float>(nearest, "positiony"));
                 }
                 else
@@ -135,6 +137,51 @@ namespace Game1.Tests
             var active = Enumerable.Range(0, scores.Count).Where(i => Get<List<bool>>("playersActive")[i]).ToList();
             var desired = Get<List<int>>("desiredScorePositions");
             Assert.Equal(active.OrderByDescending(i => scores[i]).Select(i => scores[i]), active.OrderBy(i => desired[i]).Select(i => scores[i]));
+        }
+    
+
+        [Fact]
+        public void ComputerFishJoinASoloPlayerAndLeaveWhenASecondJoins()
+        {
+            GameRun.Play(ComputerFishScript);
+        }
+
+        private static IEnumerable<Func<bool>> ComputerFishScript(GameRun run)
+        {
+            var active = Get<List<bool>>("playersActive");
+            foreach (var step in StartLevel(run, 3, 0, PadInput.X)) yield return step;
+            object level = null;
+            yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
+            var computers = new[] { 52, 53, 54 };
+            Assert.All(computers, i => Assert.True(active[i]));
+            Assert.All(computers, i => Assert.False(Field<bool>(Fish(level, i), "playerDriven")));
+
+            // A second player joins during the level, and it is played to its end.
+            foreach (var step in run.Tap(PadInput.B)) yield return step;
+            Assert.NotNull(Fish(level, 1));
+            var fish = Fish(level, Human);
+            yield return () =>
+            {
+                var food = FoodAhead(level, fish);
+                if (food != null)
+                {
+                    run.Steer(PadInput.X, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
+                }
+                return Field<bool>(Get<object>("scoreBoard"), "isAwaitingNextLevel");
+            };
+
+            // The next level starts with two players: the computer fish leave it, each with a splash.
+            run.Pad.Set(PadInput.X, false);
+            object intro = null;
+            yield return () => (intro = Board("LevelIntroBoard")) != null && Field<int>(intro, "state") == 1;
+            level = Field<object>(intro, "gameBoard");
+            var places = computers.Select(i => (Field<float>(Fish(level, i), "positionx"), Field<float>(Fish(level, i), "positiony"))).ToList();
+            foreach (var step in run.Tap(PadInput.X)) yield return step;
+            Assert.All(computers, i => Assert.False(active[i]));
+            Assert.All(computers, i => Assert.Null(Fish(level, i)));
+            var splashes = Field<IList>(level, "particles").Cast<object>().Where(p => p.GetType().Name == "Exploder")
+                .Select(p => (Field<float>(p, "x"), Field<float>(p, "y"))).ToList();
+            Assert.All(places, place => Assert.Contains(place, splashes));
         }
     }
 }
