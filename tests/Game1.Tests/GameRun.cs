@@ -18,6 +18,10 @@ namespace Game1.Tests
     sealed class GameRun : GameComponent
     {
         public readonly VirtualPad Pad;
+        /// <summary>The arguments that the test passed on to its script.</summary>
+        public string[] Args;
+        /// <summary>Set by a script whose last step is the game quitting by itself.</summary>
+        public bool EndsWithExit;
         private readonly IEnumerator<Func<bool>> script;
         private readonly double seconds;
         private bool finished;
@@ -33,10 +37,10 @@ namespace Game1.Tests
         /// Plays the script in a program of its own, so that every game starts afresh (its state is
         /// static, and the graphics driver does not open a second window in one process).
         /// </summary>
-        public static void Play(Func<GameRun, IEnumerable<Func<bool>>> script)
+        public static string Play(Func<GameRun, IEnumerable<Func<bool>>> script, params string[] args)
         {
             var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
-            foreach (string arg in new[] { typeof(GameRun).Assembly.Location, script.Method.DeclaringType.FullName, script.Method.Name })
+            foreach (string arg in new[] { typeof(GameRun).Assembly.Location, script.Method.DeclaringType.FullName, script.Method.Name }.Concat(args))
             {
                 start.ArgumentList.Add(arg);
             }
@@ -50,6 +54,7 @@ namespace Game1.Tests
                 }
                 Console.Write(output.Result);
                 Assert.True(game.HasExited && game.ExitCode == 0, output.Result + errors.Result);
+                return output.Result;
             }
         }
 
@@ -60,11 +65,11 @@ namespace Game1.Tests
                 typeof(GameRun).Assembly.GetType(args[0]).GetMethod(args[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic));
             using (var game = new FishieFishie.Game1())
             {
-                var run = new GameRun(game, script, 240);
+                var run = new GameRun(game, script, 240) { Args = args.Skip(2).ToArray() };
                 game.Components.Add(run.Pad);
                 game.Components.Add(run);
                 game.Run();
-                if (!run.finished)
+                if (!run.finished && !run.EndsWithExit)
                 {
                     Console.WriteLine("The game stopped before the script ended, waiting at " + run.script.Current?.Method);
                     return 1;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FishieFishie.Stubs;
+using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 using static Game1.Tests.Game1State;
 using static Game1.Tests.GameRun;
@@ -182,6 +183,37 @@ namespace Game1.Tests
             var splashes = Field<IList>(level, "particles").Cast<object>().Where(p => p.GetType().Name == "Exploder")
                 .Select(p => (Field<float>(p, "x"), Field<float>(p, "y"))).ToList();
             Assert.All(places, place => Assert.Contains(place, splashes));
+        }
+    
+
+        [Fact]
+        public void FinishingTheLastLevelShowsGameOverThenTheTitleWithScoresCleared()
+        {
+            GameRun.Play(GameOverScript);
+        }
+
+        private static IEnumerable<Func<bool>> GameOverScript(GameRun run)
+        {
+            Guide.IsTrialMode = false;
+            foreach (var step in StartLevel(run, 12, 4, PadInput.X)) yield return step;
+            object level = null;
+            yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
+            var fish = Fish(level, Human);
+            yield return () =>
+            {
+                var food = FoodAhead(level, fish);
+                if (food != null)
+                {
+                    run.Steer(PadInput.X, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
+                }
+                return Board("GameOverBoard") != null;
+            };
+            Assert.Contains(Get<List<int>>("scores"), score => score > 0);
+            Assert.Null(Board("LevelIntroBoard"));
+            yield return () => Board("SplashBoard") is object title && Field<int>(title, "state") == 2;
+            Assert.All(Get<List<int>>("scores"), score => Assert.Equal(0, score));
+            Assert.All(Get<List<int>>("levelScores"), score => Assert.Equal(0, score));
+            Assert.DoesNotContain(true, Get<List<bool>>("playersActive"));
         }
     }
 }
