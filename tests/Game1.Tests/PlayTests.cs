@@ -133,8 +133,7 @@ namespace Game1.Tests
             }
 
             // The next level's intro follows, and the score board ranks the players by score.
-            var intro = Board("LevelIntroBoard");
-            yield return () => (intro = Board("LevelIntroBoard")) != null;
+            yield return () => Board("LevelIntroBoard") != null;
             var active = Enumerable.Range(0, scores.Count).Where(i => Get<List<bool>>("playersActive")[i]).ToList();
             var desired = Get<List<int>>("desiredScorePositions");
             Assert.Equal(active.OrderByDescending(i => scores[i]).Select(i => scores[i]), active.OrderBy(i => desired[i]).Select(i => scores[i]));
