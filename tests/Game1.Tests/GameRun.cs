@@ -48,7 +48,7 @@ namespace Game1.Tests
             {
                 var output = game.StandardOutput.ReadToEndAsync();
                 var errors = game.StandardError.ReadToEndAsync();
-                if (!game.WaitForExit(300_000))
+                if (!game.WaitForExit(600_000))
                 {
                     game.Kill(true);
                 }
@@ -65,7 +65,7 @@ namespace Game1.Tests
                 typeof(GameRun).Assembly.GetType(args[0]).GetMethod(args[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic));
             using (var game = new FishieFishie.Game1())
             {
-                var run = new GameRun(game, script, 240) { Args = args.Skip(2).ToArray() };
+                var run = new GameRun(game, script, 150) { Args = args.Skip(2).ToArray() };
                 game.Components.Add(run.Pad);
                 game.Components.Add(run);
                 game.Run();

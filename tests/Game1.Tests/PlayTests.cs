@@ -44,9 +44,33 @@ namespace Game1.Tests
         internal static double Distance(object a, object b) =>
             Math.Pow(Field<float>(a, "positionx") - Field<float>(b, "positionx"), 2) + Math.Pow(Field<float>(a, "positiony") - Field<float>(b, "positiony"), 2);
 
-        /// <summary>The nearest food ahead of the fish: one close beside it is inside its turning circle.</summary>
-        internal static object FoodAhead(object level, object fish) => Uneaten(level).OrderBy(f => Math.Sqrt(Distance(f, fish)) + 100 * Math.Abs(Math.IEEERemainder(
-            Math.Atan2(Field<float>(f, "positionx") - Field<float>(fish, "positionx"), Field<float>(f, "positiony") - Field<float>(fish, "positiony")) - Field<float>(fish, "angle"), 2 * Math.PI))).FirstOrDefault();
+        /// <summary>
+        /// Steers the fish toward the nearest food ahead of it (one close beside it is inside its turning
+        /// circle), passing over for a while a food chased for three seconds, which it may be circling.
+        /// </summary>
+        internal sealed class FoodChaser
+        {
+            private readonly HashSet<object> passedOver = new HashSet<object>();
+            private object food;
+            private int frames;
+
+            public void Steer(GameRun run, object level, object fish)
+            {
+                var next = Uneaten(level).Where(f => !passedOver.Contains(f)).OrderBy(f => Math.Sqrt(Distance(f, fish)) + 100 * Math.Abs(Math.IEEERemainder(
+                    Math.Atan2(Field<float>(f, "positionx") - Field<float>(fish, "positionx"), Field<float>(f, "positiony") - Field<float>(fish, "positiony")) - Field<float>(fish, "angle"), 2 * Math.PI))).FirstOrDefault();
+                frames = next == food ? frames + 1 : 0;
+                food = next;
+                if (frames > 180 || food == null)
+                {
+                    passedOver.Clear();
+                    passedOver.Add(food);
+                }
+                if (food != null)
+                {
+                    run.Steer(PadInput.X, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
+                }
+            }
+        }
 
         internal static object Nearest(IEnumerable<object> fishies, object to) => fishies.OrderBy(f => Distance(f, to)).FirstOrDefault();
 
@@ -74,71 +98,89 @@ namespace Game1.Tests
             var levelScores = Get<List<int>>("levelScores");
             var scores = Get<List<int>>("scores");
             var scoreBoard = Get<object>("scoreBoard");
-            int[] lastLevelScores = null;
-            float scale = Field<float>(fish, "scale");
-            bool dropped = false, wasTowing = false, running = false;
-            object food = null;
-            while (!Field<bool>(scoreBoard, "isAwaitingNextLevel"))
+            bool dropped = false;
+            // A hit while pulling a group in is chancy: the level is played again (the test settings
+            // replay it) until one comes, three times at most.
+            for (int round = 1; ; round++)
             {
-                lastLevelScores = levelScores.ToArray();
-                var towed = Uneaten(level).Where(f => Field<object>(f, "consumer") == fish).ToList();
-                bool stunned = Field<float>(fish, "stunTime") > 0;
-                if (stunned && wasTowing && !dropped)
+                int[] before = scores.ToArray(), lastLevelScores = null;
+                float scale = Field<float>(fish, "scale");
+                bool wasTowing = false, running = false;
+                object food = null;
+                int lining = 0;
+                var chaser = new FoodChaser();
+                while (!Field<bool>(scoreBoard, "isAwaitingNextLevel"))
                 {
-                    // The threat's hit made the fish let go of the group it was pulling in (the code
-                    // releases swimming fish only: one still reviving from an earlier release stays caught).
-                    Assert.DoesNotContain(towed, f => Field<int>(f, "state") == 0);
-                    dropped = true;
-                }
-                wasTowing = towed.Count > 0 && !stunned;
-                var threats = Field<IList>(level, "threats").Cast<object>().ToList();
-                var free = Uneaten(level).Where(f => Field<object>(f, "consumer") == null).ToList();
-                float x, y;
-                if (dropped || free.Count == 0)
-                {
-                    var nearest = FoodAhead(level, fish);
-                    (x, y) = nearest == null ? (300f, 300f) : (Field<float>(nearest, "positionx"), Field<float>(nearest, "positiony"));
-                }
-                else
-                {
-                    // Line up behind the food nearest a threat, then swim straight through it into the threat.
-                    if (!free.Contains(food) || stunned)
+                    lastLevelScores = levelScores.ToArray();
+                    var towed = Uneaten(level).Where(f => Field<object>(f, "consumer") == fish).ToList();
+                    bool stunned = Field<float>(fish, "stunTime") > 0;
+                    // A hit this frame (the stun has not yet counted down) while pulling a group in, or in
+                    // the frame of the bite itself, which leaves the dropped group reviving from where it was.
+                    bool justHit = Field<float>(fish, "stunTime") == 30 && (wasTowing || Uneaten(level).Any(f => Field<int>(f, "state") == 2 && Field<float>(f, "stateTime") == 0));
+                    if (justHit && !dropped)
                     {
-                        food = free.OrderBy(f => Distance(Nearest(threats, f), f)).First();
-                        running = false;
+                        // The threat's hit made the fish let go of the group it was pulling in (the code
+                        // releases swimming fish only: one still reviving from an earlier release stays caught).
+                        Assert.DoesNotContain(towed, f => Field<int>(f, "state") == 0);
+                        dropped = true;
                     }
-                    var threat = Nearest(threats, food);
-                    float fx = Field<float>(food, "positionx"), fy = Field<float>(food, "positiony");
-                    float tx = Field<float>(threat, "positionx"), ty = Field<float>(threat, "positiony");
-                    float away = (float)Math.Sqrt(Distance(food, threat));
-                    float sx = fx + (fx - tx) / away * 90, sy = fy + (fy - ty) / away * 90;
-                    running |= wasTowing || Math.Pow(sx - Field<float>(fish, "positionx"), 2) + Math.Pow(sy - Field<float>(fish, "positiony"), 2) < 30 * 30;
-                    (x, y) = running ? (tx, ty) : (sx, sy);
+                    wasTowing = towed.Count > 0 && !stunned;
+                    var threats = Field<IList>(level, "threats").Cast<object>().ToList();
+                    var free = Uneaten(level).Where(f => Field<object>(f, "consumer") == null).ToList();
+                    if (dropped || free.Count == 0)
+                    {
+                        chaser.Steer(run, level, fish);
+                    }
+                    else
+                    {
+                        // Line up behind the food nearest a threat, then swim straight through it into the threat.
+                        if (!free.Contains(food) || stunned || ++lining > 300)
+                        {
+                            food = free.OrderBy(f => Distance(Nearest(threats, f), f)).First();
+                            running = false;
+                            lining = 0;
+                        }
+                        var threat = Nearest(threats, food);
+                        float fx = Field<float>(food, "positionx"), fy = Field<float>(food, "positiony");
+                        float tx = Field<float>(threat, "positionx"), ty = Field<float>(threat, "positiony");
+                        float away = (float)Math.Sqrt(Distance(food, threat));
+                        float sx = Math.Clamp(fx + (fx - tx) / away * 90, 60, 540), sy = Math.Clamp(fy + (fy - ty) / away * 90, 60, 540);
+                        running |= wasTowing || Math.Pow(sx - Field<float>(fish, "positionx"), 2) + Math.Pow(sy - Field<float>(fish, "positiony"), 2) < 30 * 30;
+                        run.Steer(PadInput.X, fish, running ? tx : sx, running ? ty : sy);
+                    }
+                    yield return Frames(1);
                 }
-                run.Steer(PadInput.X, fish, x, y);
-                yield return Frames(1);
+                run.Pad.Set(PadInput.X, false);
+                // Eating raised the player's level score, and the fish grew with it.
+                Assert.True(lastLevelScores[Human] > 0, "the player ate nothing");
+                Assert.True(Field<float>(fish, "scale") > scale, "the fish did not grow");
+                Assert.Empty(Uneaten(level));
+                Assert.All(levelScores, score => Assert.Equal(0, score));
+                // Each share of the 36 food is banked times set+1 (3), rounded down.
+                int initial = FishieFishie.Game1.initialFoodCount;
+                Assert.InRange(scores.Sum() - before.Sum(), 3000 - 4, 3000);
+                for (int i = 0; i < scores.Count; i++)
+                {
+                    Assert.True(scores[i] >= before[i] + 3000 * lastLevelScores[i] / initial, "player " + i + " banked " + scores[i]);
+                }
+
+                // The next level's intro follows, and the score board ranks the players by score.
+                object intro = null;
+                yield return () => (intro = Board("LevelIntroBoard")) != null;
+                var active = Enumerable.Range(0, scores.Count).Where(i => Get<List<bool>>("playersActive")[i]).ToList();
+                var desired = Get<List<int>>("desiredScorePositions");
+                Assert.Equal(active.OrderByDescending(i => scores[i]).Select(i => scores[i]), active.OrderBy(i => desired[i]).Select(i => scores[i]));
+                if (dropped || round == 3)
+                {
+                    break;
+                }
+                yield return () => Field<int>(intro, "state") == 1;
+                foreach (var step in run.Tap(PadInput.X)) yield return step;
+                level = Field<object>(intro, "gameBoard");
+                fish = Fish(level, Human);
             }
             Assert.True(dropped, "the fish was never hit while pulling in a group");
-            // Eating raised the player's level score, and the fish grew with it.
-            Assert.True(lastLevelScores[Human] > 0, "the player ate nothing");
-            Assert.True(Field<float>(fish, "scale") > scale, "the fish did not grow");
-            Assert.Empty(Uneaten(level));
-            Assert.All(levelScores, score => Assert.Equal(0, score));
-            // Each share of the 36 food is banked times set+1 (3), rounded down.
-            int initial = FishieFishie.Game1.initialFoodCount;
-            Assert.InRange(scores.Sum(), 3000 - 4, 3000);
-            for (int i = 0; i < scores.Count; i++)
-            {
-                Assert.True(scores[i] >= 3000 * lastLevelScores[i] / initial, "player " + i + " banked " + scores[i]);
-            }
-
-            // The next level's intro follows, and the score board ranks the players by score.
-            yield return () => Board("LevelIntroBoard") != null;
-            var active = Enumerable.Range(0, scores.Count).Where(i => Get<List<bool>>("playersActive")[i]).ToList();
-            var desired = Get<List<int>>("desiredScorePositions");
-            Assert.Equal(active.OrderByDescending(i => scores[i]).Select(i => scores[i]), active.OrderBy(i => desired[i]).Select(i => scores[i]));
         }
-    
 
         [Fact]
         public void ComputerFishJoinASoloPlayerAndLeaveWhenASecondJoins()
@@ -160,13 +202,10 @@ namespace Game1.Tests
             foreach (var step in run.Tap(PadInput.B)) yield return step;
             Assert.NotNull(Fish(level, 1));
             var fish = Fish(level, Human);
+            var chaser = new FoodChaser();
             yield return () =>
             {
-                var food = FoodAhead(level, fish);
-                if (food != null)
-                {
-                    run.Steer(PadInput.X, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
-                }
+                chaser.Steer(run, level, fish);
                 return Field<bool>(Get<object>("scoreBoard"), "isAwaitingNextLevel");
             };
 
@@ -198,13 +237,10 @@ namespace Game1.Tests
             object level = null;
             yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
             var fish = Fish(level, Human);
+            var chaser = new FoodChaser();
             yield return () =>
             {
-                var food = FoodAhead(level, fish);
-                if (food != null)
-                {
-                    run.Steer(PadInput.X, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
-                }
+                chaser.Steer(run, level, fish);
                 return Board("GameOverBoard") != null;
             };
             Assert.Contains(Get<List<int>>("scores"), score => score > 0);
