@@ -1,6 +1,8 @@
 // Stand-in start for a machine with no gamepad: the real game with the virtual pad of VirtualPad.cs
 // added, so that the keyboard drives pad one. Program.Main stays the start for a machine with pads.
-namespace FishieFishie.Stubs
+using FishieFishie;
+
+namespace Stubs
 {
     static class PadStart
     {

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
-namespace FishieFishie.Stubs
+namespace Stubs
 {
     public enum PadInput { A, B, X, Y, LeftShoulder, RightShoulder, Start, Back, LeftTrigger, RightTrigger, DPad, LeftStick, RightStick }
 

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.Linq;
-using FishieFishie.Stubs;
+using Stubs;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static Game1.Tests.Game1State;
 
@@ -80,7 +81,7 @@ namespace Game1.Tests
 
         public override void Update(GameTime gameTime)
         {
-            Assert.True(gameTime.TotalGameTime.TotalSeconds < seconds, "timed out waiting in the script at " + script.Current?.Method);
+            Assert.True(gameTime.TotalGameTime.TotalSeconds < seconds, "timed out waiting in the script at " + script.Current?.Method + " (active " + Game.IsActive + ", boards " + string.Join(" ", Boards.Select(b => b.GetType().Name + (b.GetType().GetField("state") is FieldInfo f ? ":" + f.GetValue(b) : ""))) + ")");
             while (!finished && (script.Current == null || script.Current()))
             {
                 if (!script.MoveNext())
@@ -95,12 +96,28 @@ namespace Game1.Tests
         public static Func<bool> Frames(int count) => () => count-- <= 0;
 
         /// <summary>Presses an input and releases it a few frames later.</summary>
+        /// <remarks>
+        /// It waits for the game to read each change: a slow frame can hold several updates, and the pad
+        /// is read anew only once a frame.
+        /// </remarks>
         public IEnumerable<Func<bool>> Tap(PadInput input)
         {
             Pad.Set(input, true);
-            yield return Frames(4);
+            yield return () => Reads(input);
             Pad.Set(input, false);
-            yield return Frames(4);
+            yield return () => !Reads(input);
+        }
+
+        private static bool Reads(PadInput input)
+        {
+            GamePadState state = GamePad.GetState(PlayerIndex.One);
+            switch (input)
+            {
+                case PadInput.A: return state.Buttons.A == ButtonState.Pressed;
+                case PadInput.B: return state.Buttons.B == ButtonState.Pressed;
+                case PadInput.X: return state.Buttons.X == ButtonState.Pressed;
+                default: return state.Triggers.Left > 0.5f;
+            }
         }
 
         /// <summary>Holds or releases the input so that its fish turns toward (x, y), as a player steering it would.</summary>

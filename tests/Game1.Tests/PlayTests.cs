@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using FishieFishie.Stubs;
+using Stubs;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 using static Game1.Tests.Game1State;
@@ -224,10 +224,20 @@ namespace Game1.Tests
         }
     
 
+        // The last level is another set's last level picked at random, and a few of those take long to
+        // clear: one not cleared in a minute is given up, and the game started again, three times at most.
+        const int SlowFrames = 3600;
+        const string SlowLastLevel = "The last level was not cleared in a minute.";
+
         [Fact]
         public void FinishingTheLastLevelShowsGameOverThenTheTitleWithScoresCleared()
         {
-            GameRun.Play(GameOverScript);
+            string output = "";
+            for (int attempt = 0; attempt < 3 && (attempt == 0 || output.Contains(SlowLastLevel)); attempt++)
+            {
+                output = GameRun.Play(GameOverScript);
+            }
+            Assert.DoesNotContain(SlowLastLevel, output);
         }
 
         private static IEnumerable<Func<bool>> GameOverScript(GameRun run)
@@ -238,11 +248,17 @@ namespace Game1.Tests
             yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
             var fish = Fish(level, Human);
             var chaser = new FoodChaser();
+            int frames = 0;
             yield return () =>
             {
                 chaser.Steer(run, level, fish);
-                return Board("GameOverBoard") != null;
+                return Board("GameOverBoard") != null || ++frames > SlowFrames;
             };
+            if (frames > SlowFrames)
+            {
+                Console.WriteLine(SlowLastLevel);
+                yield break;
+            }
             Assert.Contains(Get<List<int>>("scores"), score => score > 0);
             Assert.Null(Board("LevelIntroBoard"));
             yield return () => Board("SplashBoard") is object title && Field<int>(title, "state") == 2;
