@@ -54,7 +54,7 @@ namespace Game1.Tests
             private object food;
             private int frames;
 
-            public void Steer(GameRun run, object level, object fish)
+            public void Steer(GameRun run, object level, object fish, PadInput input = PadInput.X)
             {
                 var next = Uneaten(level).Where(f => !passedOver.Contains(f)).OrderBy(f => Math.Sqrt(Distance(f, fish)) + 100 * Math.Abs(Math.IEEERemainder(
                     Math.Atan2(Field<float>(f, "positionx") - Field<float>(fish, "positionx"), Field<float>(f, "positiony") - Field<float>(fish, "positiony")) - Field<float>(fish, "angle"), 2 * Math.PI))).FirstOrDefault();
@@ -67,7 +67,7 @@ namespace Game1.Tests
                 }
                 if (food != null)
                 {
-                    run.Steer(PadInput.X, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
+                    run.Steer(input, fish, Field<float>(food, "positionx"), Field<float>(food, "positiony"));
                 }
             }
         }
@@ -109,8 +109,15 @@ namespace Game1.Tests
                 object food = null;
                 int lining = 0;
                 var chaser = new FoodChaser();
+                // The second player goes for food too, so that no food is left waiting on its fish.
+                var second = new FoodChaser();
+                var secondFish = Fish(level, 1);
                 while (!Field<bool>(scoreBoard, "isAwaitingNextLevel"))
                 {
+                    if (secondFish != null)
+                    {
+                        second.Steer(run, level, secondFish, PadInput.B);
+                    }
                     lastLevelScores = levelScores.ToArray();
                     var towed = Uneaten(level).Where(f => Field<object>(f, "consumer") == fish).ToList();
                     bool stunned = Field<float>(fish, "stunTime") > 0;
@@ -151,6 +158,7 @@ namespace Game1.Tests
                     yield return Frames(1);
                 }
                 run.Pad.Set(PadInput.X, false);
+                run.Pad.Set(PadInput.B, false);
                 // Eating raised the player's level score, and the fish grew with it.
                 Assert.True(lastLevelScores[Human] > 0, "the player ate nothing");
                 Assert.True(Field<float>(fish, "scale") > scale, "the fish did not grow");
