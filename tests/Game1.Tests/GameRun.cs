@@ -23,15 +23,15 @@ namespace Game1.Tests
         public string[] Args;
         /// <summary>Set by a script whose last step is the game quitting by itself.</summary>
         public bool EndsWithExit;
+        /// <summary>The game time that a script may take.</summary>
+        private const double Seconds = 150;
         private readonly IEnumerator<Func<bool>> script;
-        private readonly double seconds;
         private bool finished;
 
-        private GameRun(FishieFishie.Game1 game, Func<GameRun, IEnumerable<Func<bool>>> script, double seconds) : base(game)
+        private GameRun(FishieFishie.Game1 game, Func<GameRun, IEnumerable<Func<bool>>> script) : base(game)
         {
             Pad = new VirtualPad(game);
             this.script = script(this).GetEnumerator();
-            this.seconds = seconds;
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Game1.Tests
                 typeof(GameRun).Assembly.GetType(args[0]).GetMethod(args[1], BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic));
             using (var game = new FishieFishie.Game1())
             {
-                var run = new GameRun(game, script, 150) { Args = args.Skip(2).ToArray() };
+                var run = new GameRun(game, script) { Args = args.Skip(2).ToArray() };
                 game.Components.Add(run.Pad);
                 game.Components.Add(run);
                 game.Run();
@@ -81,7 +81,7 @@ namespace Game1.Tests
 
         public override void Update(GameTime gameTime)
         {
-            Assert.True(gameTime.TotalGameTime.TotalSeconds < seconds, "timed out waiting in the script at " + script.Current?.Method + " (active " + Game.IsActive + ", boards " + string.Join(" ", Boards.Select(b => b.GetType().Name + (b.GetType().GetField("state") is FieldInfo f ? ":" + f.GetValue(b) : ""))) + ")");
+            Assert.True(gameTime.TotalGameTime.TotalSeconds < Seconds, "timed out waiting in the script at " + script.Current?.Method + " (active " + Game.IsActive + ", boards " + string.Join(" ", Boards.Select(b => b.GetType().Name + (b.GetType().GetField("state") is FieldInfo f ? ":" + f.GetValue(b) : ""))) + ")");
             while (!finished && (script.Current == null || script.Current()))
             {
                 if (!script.MoveNext())

@@ -20,13 +20,19 @@ namespace Game1.Tests
             GameRun.Play(LevelScript);
         }
 
-        /// <summary>Joins pad one's inputs from the title and starts the given level (through the levels' test settings).</summary>
-        internal static IEnumerable<Func<bool>> StartLevel(GameRun run, int set, int level, params PadInput[] players)
+        /// <summary>Sets the levels' test settings so that a new game starts at the given level, and plays on to the idle title.</summary>
+        internal static IEnumerable<Func<bool>> TitleWithTestLevel(GameRun run, int set, int level)
         {
             Set("levelTest", Get<int>("LEVELTEST_SINGLE", Levels), Levels);
             Set("testSet", set, Levels);
             Set("testLevel", level, Levels);
-            foreach (var step in JoinTests.TitleScreen(run)) yield return step;
+            return JoinTests.TitleScreen(run);
+        }
+
+        /// <summary>Joins pad one's inputs from the title and starts the given level (through the levels' test settings).</summary>
+        internal static IEnumerable<Func<bool>> StartLevel(GameRun run, int set, int level, params PadInput[] players)
+        {
+            foreach (var step in TitleWithTestLevel(run, set, level)) yield return step;
             foreach (var player in players)
             {
                 foreach (var step in run.Tap(player)) yield return step;
@@ -35,7 +41,8 @@ namespace Game1.Tests
             foreach (var step in run.Tap(players[0])) yield return step;
         }
 
-        internal static object Level => Field<object>(Board("LevelIntroBoard") ?? Boards.Last(b => b.GetType().Name == "GameBoard"), "gameBoard");
+        /// <summary>The level being played, once its intro has gone.</summary>
+        internal static object RunningLevel => Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1);
 
         internal static object Fish(object level, int player) => Field<IList>(level, "playerFishies").Cast<object>().FirstOrDefault(f => Field<int>(f, "playerNum") == player);
 
@@ -79,7 +86,7 @@ namespace Game1.Tests
             // Two players, so that no computer fish join.
             foreach (var step in StartLevel(run, 2, 2, PadInput.X, PadInput.B)) yield return step;
             object level = null, fish = null;
-            yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
+            yield return () => (level = RunningLevel) != null;
             fish = Fish(level, Human);
 
             // Holding turns the fish one way (its angle falls), releasing it the other, each change with a splash.
@@ -201,7 +208,7 @@ namespace Game1.Tests
             var active = Get<List<bool>>("playersActive");
             foreach (var step in StartLevel(run, 3, 0, PadInput.X)) yield return step;
             object level = null;
-            yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
+            yield return () => (level = RunningLevel) != null;
             var computers = new[] { 52, 53, 54 };
             Assert.All(computers, i => Assert.True(active[i]));
             Assert.All(computers, i => Assert.False(Field<bool>(Fish(level, i), "playerDriven")));
@@ -253,7 +260,7 @@ namespace Game1.Tests
             Guide.IsTrialMode = false;
             foreach (var step in StartLevel(run, 12, 4, PadInput.X)) yield return step;
             object level = null;
-            yield return () => (level = Boards.FirstOrDefault(b => b.GetType().Name == "GameBoard" && Field<int>(b, "state") == 1)) != null;
+            yield return () => (level = RunningLevel) != null;
             var fish = Fish(level, Human);
             var chaser = new FoodChaser();
             int frames = 0;

@@ -42,10 +42,7 @@ namespace Game1.Tests
             {
                 Gamer.SignedInGamers.SignIn(PlayerIndex.One, run.Args[1] == "allowed");
             }
-            Set("levelTest", Get<int>("LEVELTEST_SINGLE", Levels), Levels);
-            Set("testSet", 5, Levels);
-            Set("testLevel", 0, Levels);
-            foreach (var step in JoinTests.TitleScreen(run)) yield return step;
+            foreach (var step in PlayTests.TitleWithTestLevel(run, 5, 0)) yield return step;
             run.EndsWithExit = run.Args[0] == "no button";
             foreach (var step in run.Tap(PadInput.X)) yield return step;
             yield return () => Board("LevelIntroBoard") != null;
