@@ -469,12 +469,15 @@ namespace FishieFishie
 
         public static void keydown(int key){
             // Any key press while paused only resumes the game, and the press then continues as
-            // normal input. Key -1 means pause, and it is consumed without being sent to the
-            // boards.
+            // normal input. Key -1 means pause, and it is always consumed without being sent to
+            // the boards, whether it pauses, resumes or pausing is not allowed.
             if (paused) {
                 paused = false;
             } else if (canPause && key == -1) {
                 pause();
+                return;
+            }
+            if (key == -1) {
                 return;
             }
             // Pressing a key both spawns an inactive player and marks that player as confirmed.

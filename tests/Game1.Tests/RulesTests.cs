@@ -33,6 +33,16 @@ namespace Game1.Tests
         }
 
         [Fact]
+        public void ThePauseKeyReachesNoPlayerWhenItCannotPauseOrWhenItResumes()
+        {
+            FishieFishie.Game1.keydown(-1);
+            Set("paused", true);
+            FishieFishie.Game1.keydown(-1);
+            Assert.False(Get<bool>("paused"));
+            Assert.DoesNotContain(true, Get<List<bool>>("playersActive"));
+        }
+
+        [Fact]
         public void PlayerColoursTakeTheirAlphaFromTheIndexBand()
         {
             var colours = Get<List<Vector4>>("playerColours");
