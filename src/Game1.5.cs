@@ -388,7 +388,7 @@ namespace FishieFishie
                         // spin in the direction they were turning.
                         Vector2 dForce = Vector2.Normalize(new Vector2(playerFishie.positionx - winnerPosition.X, playerFishie.positiony - winnerPosition.Y)) * 10;
                         particles.Add(new Spinner(
-                            playerFishie.goLeft ? PlayerFishie.imagePukeLeft : PlayerFishie.imagePukeRight,
+                            playerFishie.goLeft ? PlayerFishie.imagePukeRight : PlayerFishie.imagePukeLeft,
                             Fishie.bigShadow,
                             playerFishie.positionx,
                             playerFishie.positiony,
@@ -1016,7 +1016,7 @@ namespace FishieFishie
                 rx = pow(pow(cx - sx, 2) + pow(cy - sy, 2), 0.5f);
                 ry = rx;
                 this.f = f;
-                vToA(sx - cx, sy - cy, 0);
+                a = vToA(sx - cx, sy - cy, 0);
                 time = 0;
             }
 
