@@ -180,8 +180,8 @@ namespace FishieFishie
                 {
                     PC.setColourize(0);
                     PC.drawmodeNormal();
-                    // Draws with a null texture. drawImageScaled reads image.Width, so this path
-                    // depends on handling that is not part of PC.
+                    // Draws with no texture: drawImageScaled then draws PC's blank texture, a
+                    // plain square.
                     PC.drawImageScaled(null, x - size * 0.5f, y - size * 0.5f, size, size);
                 }
             }
@@ -604,6 +604,7 @@ namespace FishieFishie
             }
             public static void drawImageScaled(Texture2D image, float x, float y, float width, float height) 
             {
+                image = image ?? blankTexture;
                 drawPosition.X = x;
                 drawPosition.Y = y;
                 drawOrigin.X = 0;
