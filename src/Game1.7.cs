@@ -28,6 +28,7 @@ namespace FishieFishie {
 			public static PCFont loadFont(string fileName) {
 				StreamReader sR = new StreamReader(TitleContainer.OpenStream("Content\\"+fileName+".txt"));
 				String fileContents = sR.ReadToEnd();
+				sR.Close();
 			
 				int markerInd = 0;
 				PCFont pcFont = new PCFont();
