@@ -475,7 +475,6 @@ namespace FishieFishie
                 paused = false;
             } else if (canPause && key == -1) {
                 pause();
-                return;
             }
             if (key == -1) {
                 return;
