@@ -42,22 +42,21 @@ namespace FishieFishie
                     // pieces start one after another instead of all at once.
                     posts = Game1.pow(Game1.alphaSubset(0f, 0.25f, stateAlpha), 2f);
                     left = Game1.pow(Game1.alphaSubset(0f, 0.4f, stateAlpha), 2f);
-                    Game1.pow(Game1.alphaSubset(0.05f, 0.45f, stateAlpha), 2f);
                     // Ease-out for 90% plus a linear 10%, so the value still reaches exactly 1 at
                     // stateAlpha 1 but keeps moving slightly right up to the end.
                     right = (1f - Game1.pow(1f - Game1.alphaSubset(0.4f, 1f, stateAlpha), 2f)) * 0.9f + stateAlpha * 0.1f;
-                    var alphaSubset1 = Game1.alphaSubset(0f, 0.8f, stateAlpha);
+                    var slice = Game1.alphaSubset(0f, 0.8f, stateAlpha);
                     // t + 3(t - t²) starts at 0, overshoots and settles back to 1. At t = 0.5 it
                     // gives 0.5 + 0.75 = 1.25, so the post rises past its resting place and drops
                     // back.
-                    teacherPosts = alphaSubset1 + 3f * (alphaSubset1 - alphaSubset1 * alphaSubset1);
-                    alphaSubset1 = Game1.alphaSubset(0.1f, 0.9f, stateAlpha);
+                    teacherPosts = slice + 3f * (slice - slice * slice);
+                    slice = Game1.alphaSubset(0.1f, 0.9f, stateAlpha);
                     // Same overshoot curve, shifted later by 0.1, so the bottom board trails the
                     // post.
-                    bottomPosts = alphaSubset1 + 3f * (alphaSubset1 - alphaSubset1 * alphaSubset1);
-                    alphaSubset1 = Game1.alphaSubset(0.2f, 1f, stateAlpha);
+                    bottomPosts = slice + 3f * (slice - slice * slice);
+                    slice = Game1.alphaSubset(0.2f, 1f, stateAlpha);
                     // Shifted a further 0.1, so the top board arrives last.
-                    topPosts = alphaSubset1 + 3f * (alphaSubset1 - alphaSubset1 * alphaSubset1);
+                    topPosts = slice + 3f * (slice - slice * slice);
                 }
                 else if (state == STATE_IDLE)
                 {
@@ -76,14 +75,14 @@ namespace FishieFishie
                     // 300 - w and a = 3 gives 1000 + w, which is past the 600-wide screen.
                     left = 1f + 2f * Game1.pow(stateAlpha, 2f);
                     right = 1f + 2f * Game1.pow(Game1.alphaSubset(0.4f, 1f, stateAlpha), 2f);
-                    var alphaSubset2 = Game1.alphaSubset(0f, 0.8f, stateAlpha);
+                    var slice = Game1.alphaSubset(0f, 0.8f, stateAlpha);
                     // 1 - t plus the overshoot term sinks the boards from 1 back to 0, bulging up
                     // to 1.25 midway before they fall away.
-                    teacherPosts = 1f - alphaSubset2 + 3f * (alphaSubset2 - alphaSubset2 * alphaSubset2);
-                    alphaSubset2 = Game1.alphaSubset(0.1f, 0.9f, stateAlpha);
-                    bottomPosts = 1f - alphaSubset2 + 3f * (alphaSubset2 - alphaSubset2 * alphaSubset2);
-                    alphaSubset2 = Game1.alphaSubset(0.2f, 1f, stateAlpha);
-                    topPosts = 1f - alphaSubset2 + 3f * (alphaSubset2 - alphaSubset2 * alphaSubset2);
+                    teacherPosts = 1f - slice + 3f * (slice - slice * slice);
+                    slice = Game1.alphaSubset(0.1f, 0.9f, stateAlpha);
+                    bottomPosts = 1f - slice + 3f * (slice - slice * slice);
+                    slice = Game1.alphaSubset(0.2f, 1f, stateAlpha);
+                    topPosts = 1f - slice + 3f * (slice - slice * slice);
                 }
                 var postsInst = 0f;
                 var leftInst = 0f;
@@ -100,12 +99,12 @@ namespace FishieFishie
                     // instead of jumping in from the left.
                     left = 1f + 2f * Game1.pow(Game1.alphaSubset(0f, 0.5f, stateAlpha), 2f);
                     right = 1f + 2f * Game1.pow(Game1.alphaSubset(0.2f, 0.5f, stateAlpha), 2f);
-                    var alphaSubset3 = Game1.alphaSubset(0f, 0.4f, stateAlpha);
-                    teacherPosts = 1f - alphaSubset3 + 3f * (alphaSubset3 - alphaSubset3 * alphaSubset3);
-                    alphaSubset3 = Game1.alphaSubset(0.05f, 0.45f, stateAlpha);
-                    bottomPosts = 1f - alphaSubset3 + 3f * (alphaSubset3 - alphaSubset3 * alphaSubset3);
-                    alphaSubset3 = Game1.alphaSubset(0.1f, 0.5f, stateAlpha);
-                    topPosts = 1f - alphaSubset3 + 3f * (alphaSubset3 - alphaSubset3 * alphaSubset3);
+                    var slice = Game1.alphaSubset(0f, 0.4f, stateAlpha);
+                    teacherPosts = 1f - slice + 3f * (slice - slice * slice);
+                    slice = Game1.alphaSubset(0.05f, 0.45f, stateAlpha);
+                    bottomPosts = 1f - slice + 3f * (slice - slice * slice);
+                    slice = Game1.alphaSubset(0.1f, 0.5f, stateAlpha);
+                    topPosts = 1f - slice + 3f * (slice - slice * slice);
                 }
                 else if (state == STATE_INSTIDLE)
                 {
@@ -136,40 +135,38 @@ namespace FishieFishie
                     Game1.PC.setColourize(0);
                     Game1.PC.setColour(255, 255, 255, 255);
                     Game1.PC.setFont(font);
-                    int num;
-                    for (int i = 0; i < instructions.Count(); i = num + 1)
+                    for (int i = 0; i < instructions.Count(); i++)
                     {
                         // Lines are spaced 3 ascents apart starting one ascent below 300, and they
                         // share the slide formula used by the title pieces.
-                        Game1.PC.drawString(instructions[i], (300f + instructionWidths[i] + 50f) * rightInst - instructionWidths[i] * 2f - 50f, 300f + stringAscent * (float) (1 + 3 * i));
-                        num = i;
+                        Game1.PC.drawString(instructions[i], (300f + instructionWidths[i] + 50f) * rightInst - instructionWidths[i] * 2f - 50f, 300f + stringAscent * (1 + 3 * i));
                     }
                     Game1.PC.drawImageF(howToPlay, (300f + howToPlayWidth + 50f) * postsInst - howToPlayWidth * 2f - 50f, 150f - howToPlayHeight);
-                    // The phase repeats every 75 time units. num3 is a triangle wave from -10 up
+                    // The phase repeats every 75 time units. sway is a triangle wave from -10 up
                     // to 10 and back, which both sways the teacher sideways and tilts it.
-                    var num2 = time % 75f / 75f;
-                    float num3;
-                    if (num2 < 0.5f)
+                    var phase = time % 75f / 75f;
+                    float sway;
+                    if (phase < 0.5f)
                     {
-                        num3 = num2 * 40f - 10f;
+                        sway = phase * 40f - 10f;
                     }
                     else
                     {
-                        num3 = (1f - num2) * 40f - 10f;
+                        sway = (1f - phase) * 40f - 10f;
                     }
-                    // num2 % 0.5 · 4 - 1 runs -1..1 twice per cycle, so 1 - x² is a parabola. The
+                    // phase % 0.5 · 4 - 1 runs -1..1 twice per cycle, so 1 - x² is a parabola. The
                     // teacher hops up to 25 pixels twice per sway.
-                    var num4 = (1f - Game1.pow(num2 % 0.5f * 2f * 2f - 1f, 2f)) * -25f;
+                    var hop = (1f - Game1.pow(phase % 0.5f * 2f * 2f - 1f, 2f)) * -25f;
                     // The rotation follows the sway, and the sign makes the teacher lean against
                     // the direction of motion.
-                    Game1.PC.drawImageRotF(teacher, (550f + teacherWidth + 50f) * leftInst - teacherHeight * 2f + num3 - 50f, 125f - teacherHeight + num4, num3 * -0.02f);
+                    Game1.PC.drawImageRotF(teacher, (550f + teacherWidth + 50f) * leftInst - teacherHeight * 2f + sway - 50f, 125f - teacherHeight + hop, sway * -0.02f);
                 }
                 // The title pieces are still drawn during STATE_INSTENTERING so they can animate
                 // off while the instructions arrive.
                 if (state == STATE_ENTERING || state == STATE_IDLE || state == STATE_EXITING || state == STATE_INSTENTERING)
                 {
-                    float num5;
-                    float num6;
+                    float phase;
+                    float sway;
                     if (showZone)
                     {
                         Game1.PC.setColourize(0);
@@ -196,21 +193,21 @@ namespace FishieFishie
                     {
                         // Same 75-unit cycle as the teacher, but with a wider sway (-50..50) and a
                         // 100-pixel hop for the illustration.
-                        num5 = time % 75f / 75f;
-                        if (num5 < 0.5f)
+                        phase = time % 75f / 75f;
+                        if (phase < 0.5f)
                         {
-                            num6 = num5 * 200f - 50f;
+                            sway = phase * 200f - 50f;
                         }
                         else
                         {
-                            num6 = (1f - num5) * 200f - 50f;
+                            sway = (1f - phase) * 200f - 50f;
                         }
-                        var num7 = (1f - Game1.pow(num5 % 0.5f * 2f * 2f - 1f, 2f)) * -100f;
-                        Game1.PC.drawImageRotF(illusImage, (300f + illusImageWidth + 50f) * right - illusImageWidth * 2f + num6 - 50f, 250f - illusImageHeight + num7, num6 * -0.005f);
+                        var hop = (1f - Game1.pow(phase % 0.5f * 2f * 2f - 1f, 2f)) * -100f;
+                        Game1.PC.drawImageRotF(illusImage, (300f + illusImageWidth + 50f) * right - illusImageWidth * 2f + sway - 50f, 250f - illusImageHeight + hop, sway * -0.005f);
                         // The title makes a small 12.5-pixel hop during the first quarter of each
                         // half cycle and stays still for the rest.
-                        num7 = (1f - Game1.pow(Game1.alphaSubset(0f, 0.25f, num5 * 2f % 1f) * 2f - 1f, 2f)) * -12.5f;
-                        Game1.PC.drawImageF(titleImage, (300f + titleImageWidth + 50f) * left - titleImageWidth * 2f - 50f, 300f - titleImageHeight + num7);
+                        hop = (1f - Game1.pow(Game1.alphaSubset(0f, 0.25f, phase * 2f % 1f) * 2f - 1f, 2f)) * -12.5f;
+                        Game1.PC.drawImageF(titleImage, (300f + titleImageWidth + 50f) * left - titleImageWidth * 2f - 50f, 300f - titleImageHeight + hop);
                     }
                 }
             }
@@ -266,7 +263,7 @@ namespace FishieFishie
                 foreach (string text in instructions)
                 {
                     // The block is centred on the widest line, so every line shares one left edge.
-                    maxWidth = Game1.max(maxWidth, (float) Game1.PCR.stringWidth(text, font));
+                    maxWidth = Game1.max(maxWidth, Game1.PCR.stringWidth(text, font));
                     x = 300f - maxWidth * 0.5f;
                     stringAscent = Game1.PCR.fontAscent(font);
                 }
@@ -322,7 +319,7 @@ namespace FishieFishie
                 }
                 // Ease-out of alpha: 1 - (1 - a)². At a = 0.5 the block is already three quarters
                 // of the way in.
-                var num = 1f - (1f - alpha) * (1f - alpha);
+                var ease = 1f - (1f - alpha) * (1f - alpha);
                 Game1.PC.setFont(font);
                 Game1.PC.drawmodeNormal();
                 // The text flickers between white and grey with a 50-unit period.
@@ -335,17 +332,16 @@ namespace FishieFishie
                     Game1.PC.setColour(200, 200, 200, 255);
                 }
                 // Moves from y = 600 (just off the bottom) at alpha 0 to minHeight at alpha 1.
-                var num2 = (float) minHeight * num + 600f * (1f - num);
+                var top = minHeight * ease + 600f * (1f - ease);
                 // A random offset of up to ±2.5 pixels is drawn every frame, which makes the text
                 // shake.
-                var num3 = x + (Game1.random.getFloat() - 0.5f) * 5f;
-                var num4 = num2 + (Game1.random.getFloat() - 0.5f) * 5f;
-                string[] array = instructions;
-                for (var i = 0; i < array.Length; i++)
+                var lineX = x + (Game1.random.getFloat() - 0.5f) * 5f;
+                var lineY = top + (Game1.random.getFloat() - 0.5f) * 5f;
+                for (var i = 0; i < instructions.Length; i++)
                 {
-                    string msg = array[i];
-                    Game1.PC.drawString(msg, num3, num4);
-                    num4 += stringAscent * 1.2f;
+                    string msg = instructions[i];
+                    Game1.PC.drawString(msg, lineX, lineY);
+                    lineY += stringAscent * 1.2f;
                 }
             }
         }
@@ -441,34 +437,34 @@ namespace FishieFishie
             /// </summary>
             public void  sortScores()
             {
-                List<int> list = new List<int>();
+                List<int> unranked = new List<int>();
                 for (var i = 0; i < Game1.playersActive.Count; i++)
                 {
                     if (Game1.playersActive[i])
                     {
-                        list.Add(i);
+                        unranked.Add(i);
                     }
                 }
-                var num = 0;
-                while (list.Count > 0)
+                var rank = 0;
+                while (unranked.Count > 0)
                 {
-                    var num2 = 0;
-                    var num3 = -1;
-                    for (var i = 0; i < list.Count; i++)
+                    var bestScore = 0;
+                    var bestIndex = -1;
+                    for (var i = 0; i < unranked.Count; i++)
                     {
-                        if (num3 == -1 || Game1.scores[list[i]] > num2)
+                        if (bestIndex == -1 || Game1.scores[unranked[i]] > bestScore)
                         {
-                            num2 = Game1.scores[list[i]];
-                            num3 = i;
+                            bestScore = Game1.scores[unranked[i]];
+                            bestIndex = i;
                         }
                     }
-                    if (num == 0)
+                    if (rank == 0)
                     {
-                        Game1.winColour = Game1.playerColours[list[num3]];
+                        Game1.winColour = Game1.playerColours[unranked[bestIndex]];
                     }
-                    Game1.desiredScorePositions[list[num3]] = num;
-                    list.RemoveAt(num3);
-                    num++;
+                    Game1.desiredScorePositions[unranked[bestIndex]] = rank;
+                    unranked.RemoveAt(bestIndex);
+                    rank++;
                 }
             }
             public override void  drawMenu()
@@ -477,77 +473,75 @@ namespace FishieFishie
                 Game1.PC.setFont(font);
                 Game1.PC.setColourize(1);
                 Game1.PC.hueShift(1);
-                var num = 0;
-                int num2;
-                for (num2 = 0; num2 < Game1.numPlayers; num2++)
+                var activeCount = 0;
+                for (var player = 0; player < Game1.numPlayers; player++)
                 {
-                    if (num2 < Game1.playersActive.Count() && Game1.playersActive[num2])
+                    if (player < Game1.playersActive.Count() && Game1.playersActive[player])
                     {
-                        num++;
+                        activeCount++;
                     }
                 }
                 var stringScale = 1.5f;
-                if (num > 0)
+                if (activeCount > 0)
                 {
                     // Shrinks the rows so all of them fit within about 350 pixels at 20 per scaled
                     // unit. With 20 players the scale is 17.5 / 20 = 0.875. The cap keeps few
                     // players at 1.5.
-                    stringScale = Game1.min(1.5f, 350f / num / 20f);
+                    stringScale = Game1.min(1.5f, 350f / activeCount / 20f);
                 }
                 Game1.PCR.setFontScale(font, stringScale);
                 // The right-hand column starts further out on a widescreen display.
-                var num3 = Game1.widescreen ? 720 : 640;
-                var num4 = 0f;
-                var num5 = 0f;
-                int num6;
-                for (num6 = 0; num6 < Game1.numPlayers; num6++)
+                var columnX = Game1.widescreen ? 720 : 640;
+                var rowY = 0f;
+                var lowestRowY = 0f;
+                for (var player = 0; player < Game1.numPlayers; player++)
                 {
-                    var colour = Game1.playerColours[num6];
+                    var colour = Game1.playerColours[player];
                     Game1.PC.setColour((int) colour.X, (int) colour.Y, (int) colour.Z, 127);
-                    if (num6 < Game1.playersActive.Count() && Game1.playersActive[num6])
+                    if (player < Game1.playersActive.Count() && Game1.playersActive[player])
                     {
-                        var text = Game1.getTotalScore(num6).ToString();
-                        var text2 = "";
-                        for (var i = 0; i < text.Length; i++)
+                        var score = Game1.getTotalScore(player).ToString();
+                        var shownScore = "";
+                        for (var i = 0; i < score.Length; i++)
                         {
-                            text2 += text[i];
+                            shownScore += score[i];
                             // A comma is inserted wherever the digits left after this one are a
                             // multiple of 3. "1234567" becomes "1,234,567".
-                            if (text.Length - i > 1 && (text.Length - i) % 3 == 1)
+                            if (score.Length - i > 1 && (score.Length - i) % 3 == 1)
                             {
-                                text2 += ',';
+                                shownScore += ',';
                             }
                         }
-                        num4 = 150f + Game1.PCR.fontAscent(font) * Game1.scorePositions[num6];
-                        num5 = Game1.max(num5, num4);
+                        rowY = 150f + Game1.PCR.fontAscent(font) * Game1.scorePositions[player];
+                        lowestRowY = Game1.max(lowestRowY, rowY);
                         // A newly active player's score slides in from 200 pixels to the right
                         // over their first 50 units, easing in quadratically.
-                        var num7 = num3 + (1f - Game1.pow(Game1.min(Game1.playerActiveTimes[num6], 50f) / 50f, 2f)) * 200f;
-                        if (num6 < Game1.scores.Count() && num6 < Game1.levelScores.Count())
+                        var scoreX = columnX + (1f - Game1.pow(Game1.min(Game1.playerActiveTimes[player], 50f) / 50f, 2f)) * 200f;
+                        if (player < Game1.scores.Count() && player < Game1.levelScores.Count())
                         {
-                            Game1.PC.drawString(text2, num7, num4 + Game1.PCR.fontAscent(font) * 0.5f);
+                            Game1.PC.drawString(shownScore, scoreX, rowY + Game1.PCR.fontAscent(font) * 0.5f);
                         }
                     }
                 }
                 // The "Join in!" prompt is shown only if it fits below the lowest score row on the
                 // 600-pixel screen.
-                if (num > 0 && num5 + Game1.PCR.fontAscent(font) * 2f < 600f)
+                if (activeCount > 0 && lowestRowY + Game1.PCR.fontAscent(font) * 2f < 600f)
                 {
                     // The prompt is centred between the fish column and the score column.
-                    num3 = (int) (((Game1.widescreen ? 650 : 570) + (num3 = Game1.widescreen ? 720 : 640)) * 0.5f);
+                    columnX = (int) (((Game1.widescreen ? 650 : 570) + columnX) * 0.5f);
                     var i = (int) (127f * (Game1.math.sin(time * 0.1f) * 0.25f + 0.75f));
                     Game1.PC.setColour(i, i, i, 127);
-                    num4 = Game1.PCR.fontAscent(font) + num5;
-                    Game1.PC.drawString("Join in!", num3, num4 + Game1.PCR.fontAscent(font) * 1f);
+                    rowY = Game1.PCR.fontAscent(font) + lowestRowY;
+                    Game1.PC.drawString("Join in!", columnX, rowY + Game1.PCR.fontAscent(font) * 1f);
                 }
-                num3 = Game1.widescreen ? 650 : 570;
+                columnX = Game1.widescreen ? 650 : 570;
                 for (var j = 0; j < Game1.numPlayers; j++)
                 {
-                    var colour2 = Game1.playerColours[j];
-                    Game1.PC.setColour((int) colour2.X, (int) colour2.Y, (int) colour2.Z, (int) colour2.W);
+                    var colour = Game1.playerColours[j];
+                    Game1.PC.setColour((int) colour.X, (int) colour.Y, (int) colour.Z, (int) colour.W);
                     if (j < Game1.playersActive.Count() && Game1.playersActive[j])
                     {
-                        num4 = 150f + Game1.PCR.fontAscent(font) * Game1.scorePositions[j];
+                        rowY = 150f + Game1.PCR.fontAscent(font) * Game1.scorePositions[j];
                         // The game board refills playerImages every update. When a player has no
                         // fish this frame, an image facing the way their button points is used.
                         if (Game1.playerImages[j] == null)
@@ -563,9 +557,9 @@ namespace FishieFishie
                         }
                         // Square-root easing makes the fish icon arrive faster than the score
                         // text, over 25 units.
-                        var num8 = num3 + (1f - Game1.pow(Game1.min(Game1.playerActiveTimes[j], 25f) / 25f, 0.5f)) * 200f;
-                        var num9 = Game1.PCR.imageWidth(Game1.GameBoard.Fishie.bigShadow) * 0.5f;
-                        Game1.PC.drawImageRotScaledF(Game1.playerImages[j], num8, num4 - num9, -Game1.math.pi * 0.5f + (Game1.buttons[j] ? -0.2f : 0.2f), num9 * 2f, num9 * 2f);
+                        var fishX = columnX + (1f - Game1.pow(Game1.min(Game1.playerActiveTimes[j], 25f) / 25f, 0.5f)) * 200f;
+                        var fishRadius = Game1.PCR.imageWidth(Game1.GameBoard.Fishie.bigShadow) * 0.5f;
+                        Game1.PC.drawImageRotScaledF(Game1.playerImages[j], fishX, rowY - fishRadius, -Game1.math.pi * 0.5f + (Game1.buttons[j] ? -0.2f : 0.2f), fishRadius * 2f, fishRadius * 2f);
                     }
                     if (j < Game1.playerImages.Count())
                     {
@@ -648,14 +642,13 @@ namespace FishieFishie
                 drawHeight = 1;
                 menuHeight = 20;
                 playerFishies = new List<Game1.PlayerFishie>();
-                int num;
                 if (!demo)
                 {
-                    for (num = 0; num < Game1.numPlayers; num++)
+                    for (var i = 0; i < Game1.numPlayers; i++)
                     {
-                        if (Game1.playersActive[num])
+                        if (Game1.playersActive[i])
                         {
-                            spawnPlayerFishie(num);
+                            spawnPlayerFishie(i);
                         }
                     }
                     state = STATE_INACTIVE;
@@ -673,8 +666,7 @@ namespace FishieFishie
                 bigSwishOffset = 12.5f;
                 smallSwishPeriod = 15f;
                 smallSwishOffset = 0f;
-                var array = new string[0];
-                instructions = array;
+                instructions = new string[0];
                 // The level fills food, threats, colours, tune and text, so the colour copies
                 // below must come after this call.
                 Game1.levels.makeLevel(this);
@@ -690,9 +682,9 @@ namespace FishieFishie
                 {
                     fishie.update(0.01f);
                 }
-                foreach (Game1.GameBoard.Fishie fishie2 in threats)
+                foreach (Game1.GameBoard.Fishie threat in threats)
                 {
-                    fishie2.update(0.01f);
+                    threat.update(0.01f);
                 }
                 // The food count at the start is the denominator for the level score.
                 Game1.initialFoodCount = food.Count();
@@ -709,24 +701,23 @@ namespace FishieFishie
             public override void  update(float inDelta)
             {
                 realTime += inDelta;
-                var num = 1f;
+                var speedRamp = 1f;
                 if (state == STATE_PLAYING && !demo)
                 {
                     realPlayingTime += inDelta;
                     // Play speed ramps up over the first 100 units of real playing time: 1 - (1 -
                     // t)². At 50 units it is 0.75. Demo and non-playing states run at full speed.
-                    num = 1f - Game1.pow(1f - Game1.min(realPlayingTime * 0.01f, 1f), 2f);
+                    speedRamp = 1f - Game1.pow(1f - Game1.min(realPlayingTime * 0.01f, 1f), 2f);
                 }
-                float num2 = inDelta * (float) levelSpeed * num;
-                time += num2;
-                var num3 = 0;
-                int num4;
+                float delta = inDelta * levelSpeed * speedRamp;
+                time += delta;
+                var foodLeft = 0;
                 if (state == STATE_PLAYING || state == STATE_EXITING)
                 {
                     foreach (Game1.PlayerFishie playerFishie in playerFishies)
                     {
                         playerFishie.eatExpression = false;
-                        playerFishie.update(num2, this, inDelta);
+                        playerFishie.update(delta, this, inDelta);
                         if (playerFishie.doSplash)
                         {
                             particles.Add(new Exploder(splashImage, splashShadow, playerFishie.positionx - Game1.math.sin(playerFishie.angle) * 20f * playerFishie.scale, playerFishie.positiony - Game1.math.cos(playerFishie.angle) * 20f * playerFishie.scale, 0f, 60f * playerFishie.scale, 30f * playerFishie.scale, new Vector3(255f, 255f, 255f), 1f, 0f, 0f, 0f));
@@ -734,8 +725,8 @@ namespace FishieFishie
                     }
                     // The scream sound has a 10-unit cooldown across all food, so overlapping
                     // warnings do not stack.
-                    Game1.screamTimer = Game1.max(0f, Game1.screamTimer - num2);
-                    bool flag = false;
+                    Game1.screamTimer = Game1.max(0f, Game1.screamTimer - delta);
+                    bool bitten = false;
                     foreach (Game1.GameBoard.Fishie fishie in food)
                     {
                         // The previous frame's warning flag is kept so the scream fires only when
@@ -743,105 +734,105 @@ namespace FishieFishie
                         fishie.didAltOverlay = fishie.doAltOverlay;
                         fishie.doAltOverlay = false;
                     }
-                    foreach (Game1.GameBoard.Fishie fishie2 in food)
+                    foreach (Game1.GameBoard.Fishie fishie in food)
                     {
-                        fishie2.update(num2);
-                        for (num4 = 0; num4 < playerFishies.Count; num4++)
+                        fishie.update(delta);
+                        for (var i = 0; i < playerFishies.Count; i++)
                         {
-                            var pf = playerFishies[num4];
-                            if (!pf.isStunned() && fishie2.state != Game1.GameBoard.Fishie.STATE_INGESTED)
+                            var pf = playerFishies[i];
+                            if (!pf.isStunned() && fishie.state != Game1.GameBoard.Fishie.STATE_INGESTED)
                             {
-                                float num6 = (fishie2.positionx - pf.positionx) * (fishie2.positionx - pf.positionx) + (fishie2.positiony - pf.positiony) * (fishie2.positiony - pf.positiony);
+                                float distanceSquared = (fishie.positionx - pf.positionx) * (fishie.positionx - pf.positionx) + (fishie.positiony - pf.positiony) * (fishie.positiony - pf.positiony);
                                 // Squared distances are compared throughout. The warning zone is
                                 // twice the summed radii.
-                                if (num6 <= (fishie2.radius + pf.radius) * 2f * (fishie2.radius + pf.radius) * 2f)
+                                if (distanceSquared <= (fishie.radius + pf.radius) * 2f * (fishie.radius + pf.radius) * 2f)
                                 {
-                                    if (!fishie2.didAltOverlay && Game1.screamTimer == 0f)
+                                    if (!fishie.didAltOverlay && Game1.screamTimer == 0f)
                                     {
-                                        fishie2.scream();
+                                        fishie.scream();
                                         Game1.screamTimer = 10f;
                                     }
-                                    fishie2.doAltOverlay = true;
+                                    fishie.doAltOverlay = true;
                                     pf.eatExpression = true;
                                 }
                                 // A fish is eaten inside 0.8 of the summed radii, which is tighter
                                 // than the warning zone.
-                                if (num6 <= (fishie2.radius + pf.radius) * (fishie2.radius + pf.radius) * 0.8f * 0.8f)
+                                if (distanceSquared <= (fishie.radius + pf.radius) * (fishie.radius + pf.radius) * 0.8f * 0.8f)
                                 {
                                     Game1.levelScores[pf.playerNum]++;
                                     // Only one bite animation per frame, even if several fish are
                                     // eaten at once.
-                                    if (!flag)
+                                    if (!bitten)
                                     {
                                         pf.bite(Game1.initialFoodCount);
-                                        flag = true;
+                                        bitten = true;
                                     }
-                                    fishie2.ingest();
+                                    fishie.ingest();
                                     // A fish with no consumer pulls its whole group to this
                                     // player.
-                                    if (fishie2.consumer == null)
+                                    if (fishie.consumer == null)
                                     {
-                                        foreach (Game1.GameBoard.Fishie fishie3 in food)
+                                        foreach (Game1.GameBoard.Fishie mate in food)
                                         {
-                                            if (fishie3.@group == fishie2.@group)
+                                            if (mate.@group == fishie.@group)
                                             {
-                                                fishie3.groupConsume(pf);
+                                                mate.groupConsume(pf);
                                             }
                                         }
                                     }
                                     // The flare uses a lightened fish colour: c / 4 + 63 keeps
                                     // each channel within 63..126.
-                                    var vector = new Vector3(fishie2.colour[0] / 4 + 63, fishie2.colour[1] / 4 + 63, fishie2.colour[2] / 4 + 63);
-                                    particles.Add(new Exploder(flareImage, null, fishie2.positionx, fishie2.positiony, 100f, 200f, 30f, vector, 1f, 0f, 0f, 0f));
+                                    var flareColour = new Vector3(fishie.colour[0] / 4 + 63, fishie.colour[1] / 4 + 63, fishie.colour[2] / 4 + 63);
+                                    particles.Add(new Exploder(flareImage, null, fishie.positionx, fishie.positiony, 100f, 200f, 30f, flareColour, 1f, 0f, 0f, 0f));
                                 }
                             }
                         }
                     }
-                    foreach (Game1.GameBoard.Fishie fishie4 in food)
+                    foreach (Game1.GameBoard.Fishie fishie in food)
                     {
-                        if (fishie4.state != Game1.GameBoard.Fishie.STATE_INGESTED)
+                        if (fishie.state != Game1.GameBoard.Fishie.STATE_INGESTED)
                         {
-                            num3++;
+                            foodLeft++;
                         }
                     }
                     // The roar has a 20-unit cooldown shared by all threats.
-                    Game1.roarTimer = Game1.max(Game1.roarTimer - num2, 0f);
-                    foreach (Game1.GameBoard.Fishie fishie5 in threats)
+                    Game1.roarTimer = Game1.max(Game1.roarTimer - delta, 0f);
+                    foreach (Game1.GameBoard.Fishie threat in threats)
                     {
-                        fishie5.didAltOverlay = fishie5.doAltOverlay;
-                        fishie5.doAltOverlay = false;
+                        threat.didAltOverlay = threat.doAltOverlay;
+                        threat.doAltOverlay = false;
                     }
-                    foreach (Game1.GameBoard.Fishie fishie6 in threats)
+                    foreach (Game1.GameBoard.Fishie threat in threats)
                     {
-                        fishie6.update(num2);
-                        foreach (Game1.PlayerFishie playerFishie2 in playerFishies)
+                        threat.update(delta);
+                        foreach (Game1.PlayerFishie playerFishie in playerFishies)
                         {
-                            if (!playerFishie2.isStunned() && fishie6.state != Game1.GameBoard.Fishie.STATE_INGESTED)
+                            if (!playerFishie.isStunned() && threat.state != Game1.GameBoard.Fishie.STATE_INGESTED)
                             {
-                                float num7 = (fishie6.positionx - playerFishie2.positionx) * (fishie6.positionx - playerFishie2.positionx) + (fishie6.positiony - playerFishie2.positiony) * (fishie6.positiony - playerFishie2.positiony);
-                                if (num7 <= (fishie6.radius + playerFishie2.radius) * 2f * (fishie6.radius + playerFishie2.radius) * 2f)
+                                float distanceSquared = (threat.positionx - playerFishie.positionx) * (threat.positionx - playerFishie.positionx) + (threat.positiony - playerFishie.positiony) * (threat.positiony - playerFishie.positiony);
+                                if (distanceSquared <= (threat.radius + playerFishie.radius) * 2f * (threat.radius + playerFishie.radius) * 2f)
                                 {
-                                    if (!fishie6.didAltOverlay && Game1.roarTimer == 0f)
+                                    if (!threat.didAltOverlay && Game1.roarTimer == 0f)
                                     {
-                                        fishie6.roar();
+                                        threat.roar();
                                         Game1.roarTimer = 20f;
                                     }
-                                    fishie6.doAltOverlay = true;
+                                    threat.doAltOverlay = true;
                                 }
                                 // A threat hits inside 0.7 of the summed radii. The player then
                                 // drops any group it was carrying, is stunned, and a white flare
                                 // is shown.
-                                if (num7 <= (fishie6.radius + playerFishie2.radius) * (fishie6.radius + playerFishie2.radius) * 0.7 * 0.7)
+                                if (distanceSquared <= (threat.radius + playerFishie.radius) * (threat.radius + playerFishie.radius) * 0.7 * 0.7)
                                 {
-                                    foreach (Game1.GameBoard.Fishie fishie7 in food)
+                                    foreach (Game1.GameBoard.Fishie fishie in food)
                                     {
-                                        if (fishie7.consumer == playerFishie2)
+                                        if (fishie.consumer == playerFishie)
                                         {
-                                            fishie7.groupConsumeRelease(playerFishie2);
+                                            fishie.groupConsumeRelease(playerFishie);
                                         }
                                     }
-                                    playerFishie2.stun(fishie6);
-                                    particles.Add(new Exploder(flareImage, null, playerFishie2.positionx, playerFishie2.positiony, 400f, 400f, 45f, Game1.levels.white, 1f, 0f, 0f, 0f));
+                                    playerFishie.stun(threat);
+                                    particles.Add(new Exploder(flareImage, null, playerFishie.positionx, playerFishie.positiony, 400f, 400f, 45f, Game1.levels.white, 1f, 0f, 0f, 0f));
                                 }
                             }
                         }
@@ -849,38 +840,38 @@ namespace FishieFishie
                 }
                 // Finished particles are gathered first and removed afterwards, because the list
                 // cannot change while it is being enumerated.
-                var list = new List<Game1.Particle>();
+                var finished = new List<Game1.Particle>();
                 foreach (Game1.Particle particle in particles)
                 {
-                    particle.update(num2);
+                    particle.update(delta);
                     if (particle.done())
                     {
-                        list.Add(particle);
+                        finished.Add(particle);
                     }
                 }
-                foreach (Game1.Particle particle2 in list)
+                foreach (Game1.Particle particle in finished)
                 {
-                    particles.Remove(particle2);
+                    particles.Remove(particle);
                 }
-                foreach (Game1.PlayerFishie playerFishie3 in playerFishies)
+                foreach (Game1.PlayerFishie playerFishie in playerFishies)
                 {
                     // Gives the scoreboard this frame's fish image for each player.
-                    Game1.playerImages[playerFishie3.playerNum] = playerFishie3.getImage();
+                    Game1.playerImages[playerFishie.playerNum] = playerFishie.getImage();
                 }
                 if (state == STATE_PLAYING)
                 {
                     // The level ends when no uneaten food is left, but only if at least one player
                     // fish exists.
-                    if (num3 == 0 && playerFishies.Count != 0)
+                    if (foodLeft == 0 && playerFishies.Count != 0)
                     {
                         doExit();
-                        for (num4 = 0; num4 < Game1.numPlayers; num4++)
+                        for (var i = 0; i < Game1.numPlayers; i++)
                         {
                             // Level points are the share of the food eaten, scaled by 1000 and the
                             // set number. Eating 5 of 20 in set 0 gives 1000 · 5 · 1 / 20 = 250.
                             // This is integer arithmetic, so any remainder is dropped.
-                            Game1.scores[num4] += 1000 * Game1.levelScores[num4] * (Game1.levels.currentSet + 1) / Game1.initialFoodCount;
-                            Game1.levelScores[num4] = 0;
+                            Game1.scores[i] += 1000 * Game1.levelScores[i] * (Game1.levels.currentSet + 1) / Game1.initialFoodCount;
+                            Game1.levelScores[i] = 0;
                         }
                         Game1.scoreBoard.onGameEnd();
                         // The fish are cleared so they are no longer updated or drawn while the
@@ -929,17 +920,17 @@ namespace FishieFishie
                 playerFishie.positionx = playerSpawn.X;
                 playerFishie.positiony = playerSpawn.Y;
                 playerFishie.angle = playerSpawn.Z;
-                int num = 0;
+                int maxScore = 0;
                 for (int i = 0; i < Game1.numPlayers; i++)
                 {
                     if (Game1.playersActive[i])
                     {
                         // The highest score among active players is the benchmark for how smart a
                         // computer fish is.
-                        num = Game1.max(Game1.scores[i], num);
+                        maxScore = Game1.max(Game1.scores[i], maxScore);
                     }
                 }
-                setSmart(playerFishie, num);
+                setSmart(playerFishie, maxScore);
                 playerFishies.Add(playerFishie);
                 return playerFishie;
             }
@@ -982,14 +973,14 @@ namespace FishieFishie
                     // two groups move out of step with each other.
                     fishie.draw(Game1.PC.getBeatCount() % 2 == 0, realTime);
                 }
-                foreach (Game1.GameBoard.Fishie fishie2 in threats)
+                foreach (Game1.GameBoard.Fishie threat in threats)
                 {
-                    fishie2.draw(Game1.PC.getBeatCount() % 4 < 2, realTime);
+                    threat.draw(Game1.PC.getBeatCount() % 4 < 2, realTime);
                 }
                 // Flares are drawn after all fish so they sit on top.
-                foreach (Game1.GameBoard.Fishie fishie3 in food)
+                foreach (Game1.GameBoard.Fishie fishie in food)
                 {
-                    fishie3.drawFlare(realTime);
+                    fishie.drawFlare(realTime);
                 }
                 Game1.PC.drawmodeNormal();
                 Game1.PC.setColourize(1);
@@ -1012,9 +1003,9 @@ namespace FishieFishie
                 {
                     fishie.drawShadow();
                 }
-                foreach (Game1.GameBoard.Fishie fishie2 in threats)
+                foreach (Game1.GameBoard.Fishie threat in threats)
                 {
-                    fishie2.drawShadow();
+                    threat.drawShadow();
                 }
                 foreach (Game1.PlayerFishie playerFishie in playerFishies)
                 {
