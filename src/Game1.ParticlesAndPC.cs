@@ -26,8 +26,7 @@ namespace FishieFishie
                     // first. For example, at a = 0.5 the alpha is 64 of 255. The size is a
                     // straight blend from startSize to endSize.
                     PC.setColour((int) (colour.X), (int) (colour.Y), (int) (colour.Z), (int) ((1 - a) * (1 - a) * 255));
-                    float  size;
-                    size = a * endSize + (1 - a) * startSize;
+                    float size = a * endSize + (1 - a) * startSize;
                     PC.drawImageScaled(image, x - size * 0.5f + shakex, y - size * 0.5f + shakey, size, size);
                     PC.drawmodeNormal();
                     PC.setColourize(0);
@@ -39,12 +38,9 @@ namespace FishieFishie
                 {
                     PC.setColourize(1);
                     PC.setColour(255, 255, 255, (int) ((1 - a) * (1 - a) * 255));
-                    float  size;
-                    size = a * endSize + (1 - a) * startSize;
-                    float  sx;
-                    sx = shadowPos(x, height);
-                    float  sy;
-                    sy = shadowPos(y, height);
+                    float size = a * endSize + (1 - a) * startSize;
+                    float sx = shadowPos(x, height);
+                    float sy = shadowPos(y, height);
                     PC.drawImageScaled(shadow, sx - size * 0.5f + shakex, sy - size * 0.5f + shakey, size, size);
                     PC.setColourize(0);
                 }
@@ -109,31 +105,24 @@ namespace FishieFishie
                     // the active colour while colourizing is on.
                     PC.setColourize(1);
                     PC.hueShift(1);
-                    Vector4  colour;
-                    colour = playerColours[playerNum];
+                    Vector4 colour = playerColours[playerNum];
                     // The fourth component of the player colour is subtracted from full opacity. A
                     // W of 0 draws fully opaque.
                     PC.setColour((int) (colour.X), (int) (colour.Y), (int) (colour.Z), (int) (255 - colour.W));
-                    float  dropA;
                     // The jitter is 5 pixels at the start and shrinks to nothing over the first
                     // half of the lifespan, when dropA reaches 0.
-                    dropA = 1 - alphaSubset(0f, 0.5f, a);
-                    float  xx;
-                    xx = x + (random.getFloat() * 2 - 1) * 5f * dropA;
-                    float  yy;
+                    float dropA = 1 - alphaSubset(0f, 0.5f, a);
+                    float xx = x + (random.getFloat() * 2 - 1) * 5f * dropA;
                     // The fall term starts in the second half of the lifespan. At a = 0.5 it gives
                     // (-0.2)^2 * 650 = 26 pixels, dips to zero where the inner term crosses 0,
                     // then drops to 650 pixels by a = 1.
-                    yy = y + (random.getFloat() * 2 - 1) * 5f * dropA + pow(alphaSubset(0.5f, 1f, a) * 1.2f - 0.2f, 2) * 650;
-                    float  size;
+                    float yy = y + (random.getFloat() * 2 - 1) * 5f * dropA + pow(alphaSubset(0.5f, 1f, a) * 1.2f - 0.2f, 2) * 650;
                     // The pop-in window starts before time zero, so at a = 0 the sprite is already
                     // at 1 - 0.5^3 = 0.875 of full size. It reaches full size at a = 0.25 with an
                     // ease-out curve.
-                    size = 1 - pow(1 - alphaSubset((-0.25f), 0.25f, a), 3);
-                    float  w;
-                    w = PCR.imageWidth(image) * size;
-                    float  h;
-                    h = PCR.imageHeight(image) * size;
+                    float size = 1 - pow(1 - alphaSubset((-0.25f), 0.25f, a), 3);
+                    float w = PCR.imageWidth(image) * size;
+                    float h = PCR.imageHeight(image) * size;
                     PC.drawImageScaled(image, xx - w * 0.5f, yy - h * 0.5f, w, h);
                     PC.hueShift(0);
                     PC.setColourize(0);
@@ -273,15 +262,12 @@ namespace FishieFishie
                 {
                     PC.setColourize(1);
                     PC.setColour(255, 255, 255, drawAlpha);
-                    float  middleness;
                     // Parabola that is 0 at the start and end and 1 at the halfway point. The
                     // shadow height therefore arcs from height up to maxHeight and back, so the
                     // debris looks like it rises and falls.
-                    middleness = 1 - (2 * alpha - 1) * (2 * alpha - 1);
-                    float  sx;
-                    sx = shadowPos(x, height * (1 - middleness) + maxHeight * middleness);
-                    float  sy;
-                    sy = shadowPos(y, height * (1 - middleness) + maxHeight * middleness);
+                    float middleness = 1 - (2 * alpha - 1) * (2 * alpha - 1);
+                    float sx = shadowPos(x, height * (1 - middleness) + maxHeight * middleness);
+                    float sy = shadowPos(y, height * (1 - middleness) + maxHeight * middleness);
                     PC.drawImageRotF(shadow, sx - radius, sy - radius, a);
                     PC.setColourize(0);
                 }
@@ -443,8 +429,7 @@ namespace FishieFishie
                 // Takes the top fifth of the frequency bins and averages them into a loudness
                 // value. With 256 bins this sums bins 204 to 255 (52 bins) and divides by 256/5 =
                 // 51, so the value can run slightly above the true mean.
-                float  oldVolume;
-                oldVolume = volume;
+                float oldVolume = volume;
                 volume = 0;
                 // If there are fewer than five bins, the division below would be by zero, so
                 // volume stays at 0 and no beat is counted.
@@ -486,10 +471,8 @@ namespace FishieFishie
             }
             public static void applyRumble() 
             {
-                int  left;
-                left = leftRumbleCooldown > 0 ? 1 : 0;
-                int  right;
-                right = rightRumbleCooldown > 0 ? 1 : 0;
+                int left = leftRumbleCooldown > 0 ? 1 : 0;
+                int right = rightRumbleCooldown > 0 ? 1 : 0;
                 if (padHasPlayers(PlayerIndex.One))
                 {
                     GamePad.SetVibration(PlayerIndex.One, left, right);
@@ -634,12 +617,10 @@ namespace FishieFishie
                 {
                     return;
                 }
-                float  thisx;
-                thisx = 0;
+                float thisx = 0;
                 for (var i = 0; i < str.Length; i++)
                 {
-                    PCFont.PCFontChar  pcchar;
-                    pcchar = getChar(str[i], currentFont);
+                    PCFont.PCFontChar pcchar = getChar(str[i], currentFont);
                     if (pcchar != null)
                     {
                         drawPosition.X = x + thisx + pcchar.offset.X * currentFont.scale;
@@ -660,8 +641,7 @@ namespace FishieFishie
             }
             public static void hueShift(int doShift) 
             {
-                bool  shift;
-                shift = doShift != 0;
+                bool shift = doShift != 0;
                 // Calls are idempotent: turning the shift on while it is already on, or off while
                 // it is off, does nothing. This means callers can bracket each draw with
                 // hueShift(1)/hueShift(0) without tracking the state.
