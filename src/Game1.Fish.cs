@@ -456,7 +456,7 @@ namespace FishieFishie
                         if (botCount == 0)
                         {
                             int j = 1;
-                            for (int aiFishie = 52; aiFishie < 55; aiFishie++)
+                            for (int aiFishie = 52; aiFishie < numPlayers; aiFishie++)
                             {
                                 spawnPlayer(aiFishie);
                                 playersConfirmedActive[aiFishie] = true;
@@ -472,7 +472,7 @@ namespace FishieFishie
                     }
                     else
                     {
-                        for (int aiFishie = 52; aiFishie < 55; aiFishie++)
+                        for (int aiFishie = 52; aiFishie < numPlayers; aiFishie++)
                         {
                             playersConfirmedActive[aiFishie] = false;
                         }
@@ -931,7 +931,7 @@ namespace FishieFishie
             {
                 this.a += delta * f;
                 // The angle a is measured from +y: at a=0 the point is at (x, y+ry).
-                return new Vector2(x + (float)(math.sin(this.a) * rx), y + (float)(math.cos(this.a) * ry));
+                return new Vector2(x + math.sin(this.a) * rx, y + math.cos(this.a) * ry);
             }
         }
 
@@ -965,8 +965,8 @@ namespace FishieFishie
             public override Vector2 update(float delta)
             {
                 this.time += delta;
-                var a = this.a + this.time * this.f + (float)math.sin(this.aa + this.time * this.af) * this.ar;
-                return new Vector2(x + (float)(math.sin(a) * rx), y + (float)(math.cos(a) * ry));
+                var a = this.a + this.time * this.f + math.sin(this.aa + this.time * this.af) * this.ar;
+                return new Vector2(x + math.sin(a) * rx, y + math.cos(a) * ry);
             }
         }
 
@@ -994,7 +994,7 @@ namespace FishieFishie
             public override Vector2 update(float delta)
             {
                 this.a += delta * f;
-                return new Vector2(x + (float)(math.sin(this.a) * rx), y + (float)(math.cos(this.a) * ry));
+                return new Vector2(x + math.sin(this.a) * rx, y + math.cos(this.a) * ry);
             }
         }
 
@@ -1023,7 +1023,7 @@ namespace FishieFishie
             public override Vector2 update(float delta)
             {
                 this.a += delta * f;
-                return new Vector2(x + (float)(math.sin(this.a) * rx), y + (float)(math.cos(this.a) * ry));
+                return new Vector2(x + math.sin(this.a) * rx, y + math.cos(this.a) * ry);
             }
         }
 

@@ -290,8 +290,8 @@ namespace FishieFishie
 			    // first are 25%, 50%, 75% white.
 			    cc = cl(c, white, (i+1f)/n);
 			    a += (random.getFloat()*2f-1f)*math.pi*0.1f;
-			    x += (float)(math.sin(a))*30f;
-			    y += (float)(math.cos(a))*30f;
+			    x += math.sin(a)*30f;
+			    y += math.cos(a)*30f;
 			    // Pieces are clamped to 20..580 so coral stays on the 600-wide board.
 			    x = max(20, min(580, x));
 			    y = max(20, min(580, y));

@@ -70,8 +70,9 @@ namespace FishieFishie
 
         public static void initButtons() {
             pauseButton = false;
-            // There are 55 button slots. Every slot starts released, and pausing starts off.
-            buttons = new bool[55];
+            // There is one button slot per player. Every slot starts released, and pausing starts
+            // off.
+            buttons = new bool[numPlayers];
             for (int i = 0; i < buttons.Length; i++) {
                 buttons[i] = false;
             }
@@ -505,7 +506,7 @@ namespace FishieFishie
             }
             // A new player's score row goes below all currently active players, and the count is
             // taken before this player is marked active.
-            scorePositions[index] = (float)activeCount;
+            scorePositions[index] = activeCount;
             desiredScorePositions[index] = activeCount;
             playersActive[index] = true;
             playerActiveTimes[index] = 0;
