@@ -26,9 +26,9 @@ namespace FishieFishie {
 			/// order.
 			/// </summary>
 			public static PCFont loadFont(string fileName) {
-				StreamReader sR = new StreamReader(TitleContainer.OpenStream("Content\\"+fileName+".txt"));
-				String fileContents = sR.ReadToEnd();
-				sR.Close();
+				StreamReader reader = new StreamReader(TitleContainer.OpenStream("Content\\"+fileName+".txt"));
+				String fileContents = reader.ReadToEnd();
+				reader.Close();
 			
 				int markerInd = 0;
 				PCFont pcFont = new PCFont();
